@@ -1,0 +1,97 @@
+using Android.Content;
+using Android.Media;
+using Infrastructure.Common.Contracts;
+using Xamarin.Forms;
+using Rallatia.Logic.ViewModels;
+using System;
+
+namespace Rallatia.Cross.Services
+{
+    /// <summary>
+    /// Plays one remote URL at a time. state is true from the start of preparation until Stop or
+    /// completion.
+    /// </summary>
+    public class MediaService : IMediaService
+    {
+
+        MediaPlayer mediaPlayer = new global::Android.Media.MediaPlayer();
+        private bool state = false;
+        private string file = "";
+
+        public async void Play(string Url)
+        {
+            // A new player is built only for a different URL while nothing is playing. Otherwise
+            // the current player is resumed with Start.
+            if (file != Url && state == false)
+            {
+                mediaPlayer = new MediaPlayer();
+                mediaPlayer.SetAudioStreamType(Stream.Music);
+                // A partial wake lock keeps the CPU running with the screen off, and it needs the
+                // WAKE_LOCK permission.
+                mediaPlayer.SetWakeMode(Xamarin.Forms.Forms.Context, global::Android.OS.WakeLockFlags.Partial);
+
+                // Playback starts here because PrepareAsync returns before the stream is ready.
+                mediaPlayer.Prepared += (sender, args) =>
+                {
+                    mediaPlayer.Start();
+                };
+
+                mediaPlayer.Error += (sender, args) =>
+                {
+                    this.Stop();
+                };
+
+                mediaPlayer.Completion += (e, o) =>
+                {
+                    MediaEnded();
+                };
+
+                await mediaPlayer.SetDataSourceAsync(Xamarin.Forms.Forms.Context, global::Android.Net.Uri.Parse(Url));
+                mediaPlayer.PrepareAsync();
+                this.state = true;
+                this.file = Url;
+
+            }
+            else if (mediaPlayer != null)
+                mediaPlayer.Start();
+        }
+
+        public void Stop()
+        {
+            // Clearing file lets a later Play of the same URL build a fresh player.
+            this.file = "";
+            mediaPlayer.Stop();
+            mediaPlayer.Completion -= (e, o) =>
+                {
+                    MediaEnded();
+                };
+            this.state = false;
+        }
+
+
+        public void Pause()
+        {
+            mediaPlayer.Pause();
+        }
+
+        /// <summary>
+        /// Runs from the player's completion callback, so exceptions are reported through
+        /// TrackException instead of propagating.
+        /// </summary>
+        private void MediaEnded()
+        {
+            try
+            {
+                this.state = false;
+                MainViewModel viewModel = ((Infrastructure.Shared.ViewModelLocator)Xamarin.Forms.Application.Current.Resources["Locator"]).Main;
+                viewModel.SelectedIssue.ChangeStatePodcast("Stop");
+            }
+            catch (Exception)
+            {
+
+                MainViewModel viewModel = ((Infrastructure.Shared.ViewModelLocator)Xamarin.Forms.Application.Current.Resources["Locator"]).Main;
+                viewModel.TrackException("Excepción en finalización de podcast " + file, false);
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Rallatia.Logic.Enumerations
+{
+    /// <summary>
+    /// Kinds of usage tracking.
+    /// </summary>
+    public enum TrackType
+    {
+        Call,
+        View,
+        User
+    }
+}
