@@ -206,7 +206,7 @@ namespace Rallatia.Logic.Helpers
                 IsPaid = applicationAdminInfo.IsPaid,
                 EndDate = applicationInfo.EndDate,
                 StartDate = applicationInfo.StartDate,
-                HomeStyle = applicationAdminInfo.HomeStyle == null ? HomeStyles.Button : (HomeStyles)applicationAdminInfo.HomeStyle.EnumId,
+                HomeStyle = applicationAdminInfo.HomeStyle == null ? HomeStyles.HomeBasic : (HomeStyles)applicationAdminInfo.HomeStyle.EnumId,
                 ApiServiceKey = applicationApiInfo.ApiKey,
                 ApiServiceUrl = applicationApiInfo.Url,
                 Id = applicationInfo.Id,

@@ -570,7 +570,7 @@ namespace Rallatia.Logic.Services
                 else
                 {
                     // Offline, the saved file is used whatever its age.
-                    if (await fileService.FileExist(fileName))
+                    if (await fileService.FileExist(fileName, null))
                     {
                         var responseApplication = await fileService.LoadAsync<GetApplicationResponse>(fileName);
                         // A loaded response gets a synthetic 200 so callers treat offline data the

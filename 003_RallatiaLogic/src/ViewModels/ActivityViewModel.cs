@@ -500,7 +500,7 @@ namespace Rallatia.Logic.ViewModels
             }
 
             // EndDate is cast to a non-null value, so saving a favorite requires an end date.
-            this.calendarService.AddReminder(new Reminder()
+            this.calendarService.AddReminder(new Infrastructure.Common.Model.Reminder()
             {
                 Id = newId,
                 StartDate = this.Date,

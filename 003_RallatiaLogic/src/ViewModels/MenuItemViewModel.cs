@@ -179,7 +179,7 @@ namespace Rallatia.Logic.ViewModels
                             {
                                 // Categories are rebuilt from the freshly loaded people before
                                 // navigating, so the page never shows a previous selection.
-                                main.PeopleCategories.SetPeopleCategories(main.People);
+                                ViewModelHelper.SetPeopleCategories(main.PeopleCategories, main.People);
                                 await navigationService.Navigate("PeopleCategoriesPage");
                             }
                             else
@@ -194,7 +194,7 @@ namespace Rallatia.Logic.ViewModels
                             {
                                 // Groups also depend on ApplicationInfo, which must already be
                                 // loaded at this point.
-                                main.PeopleGroups.SetPeopleGroups(main.People, main.ApplicationInfo);
+                                ViewModelHelper.SetPeopleGroups(main.PeopleGroups, main.People, main.ApplicationInfo);
                                 await navigationService.Navigate("PeopleGroupsPage");
                             }
                             else

@@ -78,7 +78,7 @@ namespace Rallatia.Logic.ViewModels
         /// </summary>
         private void AddReminder()
         {
-            this.calendarService.AddReminder(this.GetReminder(), async (eventId) => {
+            this.calendarService.AddReminder(ViewModelHelper.GetReminder(this), async (eventId) => {
                 await this.localDataService.AddReminder(new Reminder
                 {
                     Date = this.DateTime,

@@ -1,0 +1,10 @@
+namespace Rallatia.Logic.Models
+{
+    /// <summary>
+    /// Published version of an event.
+    /// </summary>
+    public class ApplicationVersion : ModelBase
+    {
+        public int VersionNumber { get; set; }
+    }
+}
