@@ -139,14 +139,14 @@ namespace Rallatia.Cross
 			// demo or paid apps.
 			if (!viewModelLocator.Main.ApplicationInfo.IsDemo && !viewModelLocator.Main.ApplicationInfo.IsPaid)
 			{
-				if (viewModelLocator.Main.ApplicationInfo.HomeStyle == HomeStyles.UseDetailPage)
+				if (viewModelLocator.Main.ApplicationInfo.HomeStyle == HomeStyles.MasterDetailWithEditorial)
 				{
-					viewModelLocator.Main.ApplicationInfo.HomeStyle = HomeStyles.UseStandardPage;
+					viewModelLocator.Main.ApplicationInfo.HomeStyle = HomeStyles.HomeBasic;
 				}
 
-				if (viewModelLocator.Main.ApplicationInfo.HomeStyle == HomeStyles.UseMasterDetailPage)
+				if (viewModelLocator.Main.ApplicationInfo.HomeStyle == HomeStyles.AlternateMasterDetailWithEditorial)
 				{
-					viewModelLocator.Main.ApplicationInfo.HomeStyle = HomeStyles.UseAlternatePage;
+					viewModelLocator.Main.ApplicationInfo.HomeStyle = HomeStyles.AlternateHomeBasic;
 				}
 			}
 
@@ -154,7 +154,7 @@ namespace Rallatia.Cross
 
 			switch (viewModelLocator.Main.ApplicationInfo.HomeStyle)
 			{
-				case HomeStyles.UseStandardPage:
+				case HomeStyles.HomeBasic:
 				// Unrecognised styles fall back to the standard home page.
 				default:
 					{
@@ -166,7 +166,7 @@ namespace Rallatia.Cross
 					mainPage = Navigator;
 
 					break;
-				case HomeStyles.UseAlternatePage:
+				case HomeStyles.AlternateHomeBasic:
 					{
 						AlternateHomePage alternateHomePage = new AlternateHomePage();
 						Navigator = new ExtendedNavigationPage(alternateHomePage);
@@ -177,7 +177,7 @@ namespace Rallatia.Cross
 
 					break;
 
-				case HomeStyles.UseDetailPage:
+				case HomeStyles.MasterDetailWithEditorial:
 					{
 						// On Android below SDK 17 the detail style uses a plain navigation page
 						// instead of a master-detail layout.
@@ -203,7 +203,7 @@ namespace Rallatia.Cross
 
 					break;
 
-				case HomeStyles.UseMasterDetailPage:
+				case HomeStyles.AlternateMasterDetailWithEditorial:
 					{
 						if (viewModelLocator.PlatformService.SdkVersionNumber < 17 && Device.OS == TargetPlatform.Android)
 						{

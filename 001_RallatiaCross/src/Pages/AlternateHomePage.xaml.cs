@@ -25,7 +25,7 @@ namespace Rallatia.Cross.Pages
             var main = Locator.Main;
             // IsHome is set only for the AlternateHome style, though leaving the page always
             // clears it.
-            if (main.ApplicationInfo.HomeStyle == HomeStyles.AlternateHome)
+            if (main.ApplicationInfo.HomeStyle == HomeStyles.AlternateHomeBasic)
             {
                 main.IsHome = true;
             }

@@ -65,20 +65,20 @@ namespace Rallatia.Cross.Pages
             var item = new ContentView();
             switch (menuItem.Type)
             {
-                case MenuItemTypes.Event:
-                case MenuItemTypes.Agenda:
+                case MenuItemTypes.LastestActivities:
+                case MenuItemTypes.Schedule:
                     item = new ActivitiesTopControl();
                     break;
-                case MenuItemTypes.Personalities:
+                case MenuItemTypes.People:
                     item = new PeopleTopControl();
                     break;
-                case MenuItemTypes.WhatsNew:
+                case MenuItemTypes.Issues:
                     item = new IssuesTopControl();
                     break;
                 case MenuItemTypes.Sponsors:
                     item = new SponsorsTopControl();
                     break;
-                case MenuItemTypes.Notification:
+                case MenuItemTypes.Notifications:
                     item = new NotificationsTopControl();
                     break;
             }
@@ -98,7 +98,7 @@ namespace Rallatia.Cross.Pages
             main.PropertyChanged += this.main_PropertyChanged;
             Locator.CrossService.SetHeaderColor(string.Empty);
             // IsHome is set only for the two dynamic-content styles.
-            if (main.ApplicationInfo.HomeStyle == HomeStyles.DynamicContent || main.ApplicationInfo.HomeStyle == HomeStyles.DynamicContentAndAd)
+            if (main.ApplicationInfo.HomeStyle == HomeStyles.MasterDetailWithEditorial || main.ApplicationInfo.HomeStyle == HomeStyles.AlternateMasterDetailWithEditorial)
             {
                 main.IsHome = true;
             }

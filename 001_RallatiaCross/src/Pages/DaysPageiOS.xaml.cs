@@ -1,5 +1,4 @@
 using Rallatia.Logic.ViewModels;
-using Infrastructure.Common.Mvvm;
 using System;
 using System.Linq;
 using Xamarin.Forms;

@@ -1,5 +1,4 @@
 using Rallatia.Logic.ViewModels;
-using Infrastructure.Common.Mvvm;
 using Xamarin.Forms;
 
 namespace Rallatia.Cross.Pages

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Rallatia.Cross.Pages;
 using Xamarin.Forms;
 
-using Rallatia.Cross.Common.Custom;
 using Rallatia.Logic.ViewModels;
 
 namespace Rallatia.Cross.Services

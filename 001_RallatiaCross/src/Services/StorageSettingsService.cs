@@ -1,4 +1,3 @@
-using XLabs.Serialization;
 
 namespace Rallatia.Cross.Services
 {

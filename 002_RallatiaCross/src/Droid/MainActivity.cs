@@ -126,9 +126,7 @@ namespace Rallatia.Cross.Droid
                 // The menu key does nothing until application info has loaded.
                 if (viewModel.ApplicationInfo != null)
                 {
-                    // This is an exact type match, so a subclass of MasterDetailPage will not
-                    // open.
-                    if (Xamarin.Forms.Application.Current.MainPage.GetType() == typeof(Xamarin.Forms.MasterDetailPage))
+                    if (Xamarin.Forms.Application.Current.MainPage is Xamarin.Forms.MasterDetailPage)
                     {
                         ((Xamarin.Forms.MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).IsPresented = true;
                     }
@@ -140,7 +138,7 @@ namespace Rallatia.Cross.Droid
                 // Everywhere else Back behaves normally.
                 if (!viewModel.IsSelectedNotification && viewModel.IsHome)
                 {
-                    Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(this);
+                    global::Android.App.AlertDialog.Builder builder = new global::Android.App.AlertDialog.Builder(this);
                     builder.SetTitle(locator.Resources["ApplicationName"]);
                     builder.SetMessage(locator.Resources["ExitApplicationDialogMessage"]);
 

@@ -34,7 +34,7 @@ namespace Rallatia.Cross.Services
             builder.RegisterType<DownloadService>().As<IDownloadService>();
             builder.RegisterType<JsonService>().As<IJsonService>();
             builder.RegisterType<LocalizedSettingsService>().As<ILocalizedSettingsService>();
-            builder.RegisterType<ApiService>().As<IApiService>();
+            builder.RegisterType<ApiService>().As<IApiService>().SingleInstance();
             builder.RegisterType<CalendarService>().As<ICalendarService>();
             builder.RegisterType<MediaService>().As<IMediaService>();
 
