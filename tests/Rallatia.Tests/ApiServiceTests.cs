@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Threading.Tasks;
+using EventApi;
+using Infrastructure.Common;
+using Infrastructure.Common.Contracts;
+using Infrastructure.Common.Services;
+using Newtonsoft.Json;
+using Plugin.Connectivity;
+using Rallatia.Cross.Services;
+using Rallatia.Logic.Contracts;
+using Rallatia.Logic.Services;
+using Xunit;
+
+namespace Rallatia.Tests
+{
+    /// <summary>
+    /// Autofac-free container holding the app's own services, a new instance per Resolve as the
+    /// app's container gives them.
+    /// </summary>
+    internal class TestContainer : IDependencyContainerService
+    {
+        private readonly Dictionary<System.Type, Func<object>> factories = new Dictionary<System.Type, Func<object>>
+        {
+            [typeof(ILocalizedSettingsService)] = () => new LocalizedSettingsService(),
+            [typeof(IJsonService)] = () => new JsonService(),
+            [typeof(IHttpClientService)] = () => new HttpClientService(),
+            [typeof(IFileService)] = () => new FileService(),
+            [typeof(IDownloadService)] = () => new DownloadService(),
+            [typeof(IDbConnectionService)] = () => new SqliteConnectionService(),
+            [typeof(ILocalDataService)] = () => new LocalDataService(),
+        };
+
+        public T Resolve<T>() where T : class
+        {
+            return (T)this.factories[typeof(T)]();
+        }
+
+        public void ResetViewModel<T>() where T : class
+        {
+        }
+    }
+
+    /// <summary>
+    /// Runs the event API stand-in with the example event at the address the settings name, and
+    /// gives the app's files a home of their own: FileService writes under MyDocuments, which is
+    /// ~/Documents and must exist (GetFolderPath gives "" for a missing folder).
+    /// </summary>
+    public class EventApiFixture : IDisposable
+    {
+        private readonly string home = Path.Combine(Path.GetTempPath(), "rallatia-tests-" + Guid.NewGuid().ToString("N"));
+        private readonly string previousHome = Environment.GetEnvironmentVariable("HOME");
+
+        public EventApiFixture()
+        {
+            Directory.CreateDirectory(Path.Combine(this.home, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", this.home);
+            this.Server = EventApiServer.Start(Path.Combine(AppContext.BaseDirectory, "data"), "http://127.0.0.1:5080");
+        }
+
+        public EventApiServer Server { get; }
+
+        public void Dispose()
+        {
+            this.Server.Stop();
+            Environment.SetEnvironmentVariable("HOME", this.previousHome);
+            Directory.Delete(this.home, true);
+        }
+    }
+
+    public class ApiServiceTests : IClassFixture<EventApiFixture>
+    {
+        private const string VersionId = "ver-harbor-lights-1";
+
+        public ApiServiceTests(EventApiFixture fixture)
+        {
+            BindableBase.Container = new TestContainer();
+            CrossConnectivity.Current.IsConnected = true;
+        }
+
+        /// <summary>
+        /// An ApiService set up as the app does at start: the admin records name the event API.
+        /// </summary>
+        private static async Task<ApiService> StartedApi()
+        {
+            var api = new ApiService();
+            var admin = await api.GetApplicationAdmin(new LocalizedSettingsService().GetSetting("ApplicationId"));
+            Assert.Equal(HttpStatusCode.OK, admin.HttpResponse.StatusCode);
+            api.InitializeApi(admin.ApplicationApiInfo.Url, admin.ApplicationApiInfo.ApiKey);
+            return api;
+        }
+
+        [Fact]
+        public async Task CompressedScheduleDecompressesIntoThePlainOne()
+        {
+            var api = await StartedApi();
+
+            var plain = await api.GetActivities(VersionId, false);
+            var compressed = await api.GetActivities(VersionId, true);
+
+            Assert.Equal(HttpStatusCode.OK, plain.HttpResponse.StatusCode);
+            // An answer read back from the cache has no HttpResponse: this one came from the
+            // compressed endpoint itself.
+            Assert.NotNull(compressed.HttpResponse);
+            Assert.NotEmpty(plain.Activities);
+            Assert.Equal(JsonConvert.SerializeObject(plain.Activities), JsonConvert.SerializeObject(compressed.Activities));
+        }
+
+        [Fact]
+        public async Task FailedRequestFallsBackToTheCacheFile()
+        {
+            var api = await StartedApi();
+            var fresh = await api.GetActivities(VersionId, true);
+            Assert.NotNull(fresh.HttpResponse);
+
+            api.InitializeApi("http://127.0.0.1:5080", "not-the-event-key");
+            var fallback = await api.GetActivities(VersionId, true);
+
+            Assert.NotNull(fallback);
+            Assert.Null(fallback.HttpResponse);
+            Assert.Equal(JsonConvert.SerializeObject(fresh.Activities), JsonConvert.SerializeObject(fallback.Activities));
+        }
+    }
+}
