@@ -70,13 +70,18 @@ namespace Rallatia.Tests
         }
     }
 
-    public class ApiServiceTests : IClassFixture<EventApiFixture>
+    public class ApiServiceTests : IClassFixture<EventApiFixture>, IDisposable
     {
         private const string VersionId = "ver-harbor-lights-1";
 
         public ApiServiceTests(EventApiFixture fixture)
         {
             BindableBase.Container = new TestContainer();
+            CrossConnectivity.Current.IsConnected = true;
+        }
+
+        public void Dispose()
+        {
             CrossConnectivity.Current.IsConnected = true;
         }
 
@@ -121,6 +126,33 @@ namespace Rallatia.Tests
             Assert.NotNull(fallback);
             Assert.Null(fallback.HttpResponse);
             Assert.Equal(JsonConvert.SerializeObject(fresh.Activities), JsonConvert.SerializeObject(fallback.Activities));
+        }
+            [Fact]
+        public async Task OfflineGivesTheSavedAdminRecordOrRequestTimeout()
+        {
+            var api = await StartedApi();
+            CrossConnectivity.Current.IsConnected = false;
+
+            var admin = await api.GetApplicationAdmin(new LocalizedSettingsService().GetSetting("ApplicationId"));
+            var menu = await api.GetMenuItems(VersionId);
+            var activities = await api.GetActivities(VersionId, true);
+
+            Assert.Equal(HttpStatusCode.OK, admin.HttpResponse.StatusCode);
+            Assert.Equal("http://127.0.0.1:5080", admin.ApplicationApiInfo.Url);
+            Assert.Equal(HttpStatusCode.RequestTimeout, menu.HttpResponse.StatusCode);
+            Assert.Equal(HttpStatusCode.RequestTimeout, activities.HttpResponse.StatusCode);
+        }
+
+        [Fact]
+        public async Task FailedAdminReadIsForbidden()
+        {
+            var api = new ApiService();
+
+            var closed = await api.GetApplicationAdmin("app-closed-pier");
+            var unknown = await api.GetApplicationAdmin("no-such-application");
+
+            Assert.Equal(HttpStatusCode.Forbidden, closed.HttpResponse.StatusCode);
+            Assert.Equal(HttpStatusCode.Forbidden, unknown.HttpResponse.StatusCode);
         }
     }
 }

@@ -387,11 +387,11 @@ namespace Rallatia.Logic.Helpers
             // into it.
             var existingDaysOrdered = OrderAndGroup(allDays);
 
-            minDate = DateTime.Now;
+            minDate = DateTime.Now.Date;
             maxDate = DateTime.Now.AddDays(Convert.ToDouble(eventInfo.DaysToShow));
 
             // A DaysToShow of zero disables the window, and every day is kept. Otherwise only days
-            // from now up to now plus DaysToShow days remain. For example, DaysToShow = 7 keeps
+            // from today up to now plus DaysToShow days remain. For example, DaysToShow = 7 keeps
             // dates up to seven days ahead of the current time.
             if (eventInfo.DaysToShow != 0)
                 existingDaysOrdered.RemoveAll(p => p.Date.Date < minDate || p.Date.Date > maxDate);
@@ -592,7 +592,7 @@ namespace Rallatia.Logic.Helpers
                 .OrderBy(a => a.Date)
                 .ToList();
 
-            var currentDay = DateTime.Now;
+            var currentDay = DateTime.Now.Date;
             var daysToShow = DateTime.Now.AddDays(Convert.ToDouble(eventInfo.DaysToShow));
 
             foreach (var date in days30)
