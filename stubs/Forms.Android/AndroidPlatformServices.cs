@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -82,9 +83,12 @@ namespace Xamarin.Forms.Platform.Android
             return httpClient.GetStreamAsync(uri, cancellationToken);
         }
 
+        /// <summary>
+        /// The app's own storage, a folder in its files folder (HOME); Forms keeps its image cache there.
+        /// </summary>
         public IIsolatedStorageFile GetUserStoreForApplication()
         {
-            throw new NotSupportedException("This device keeps no isolated storage.");
+            return new IsolatedStorageFile(Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? AppContext.BaseDirectory, ".isolated-storage"));
         }
 
         public void OpenUriAction(Uri uri)
@@ -138,6 +142,51 @@ namespace Xamarin.Forms.Platform.Android
     }
 
     /// <summary>
+    /// A store of files under one folder, as the platform's isolated storage is.
+    /// </summary>
+    internal class IsolatedStorageFile : IIsolatedStorageFile
+    {
+        private readonly string root;
+
+        public IsolatedStorageFile(string root)
+        {
+            this.root = root;
+            Directory.CreateDirectory(root);
+        }
+
+        public Task CreateDirectoryAsync(string path)
+        {
+            Directory.CreateDirectory(Path.Combine(this.root, path));
+            return Task.CompletedTask;
+        }
+
+        public Task<bool> GetDirectoryExistsAsync(string path)
+        {
+            return Task.FromResult(Directory.Exists(Path.Combine(this.root, path)));
+        }
+
+        public Task<bool> GetFileExistsAsync(string path)
+        {
+            return Task.FromResult(System.IO.File.Exists(Path.Combine(this.root, path)));
+        }
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path)
+        {
+            return Task.FromResult(new DateTimeOffset(System.IO.File.GetLastWriteTime(Path.Combine(this.root, path))));
+        }
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access)
+        {
+            return this.OpenFileAsync(path, mode, access, FileShare.Read);
+        }
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+        {
+            return Task.FromResult<Stream>(new FileStream(Path.Combine(this.root, path), mode, access, share));
+        }
+    }
+
+    /// <summary>
     /// The device's system resources: it defines none.
     /// </summary>
     internal class ResourcesProvider : ISystemResourcesProvider
@@ -149,20 +198,36 @@ namespace Xamarin.Forms.Platform.Android
     }
 
     /// <summary>
-    /// Keeps Application.Properties in memory for the life of the process.
+    /// Keeps Application.Properties in the app's files folder (HOME), as the platform keeps them in
+    /// the app's storage, so they last from one start to the next.
     /// </summary>
     internal class Deserializer : IDeserializer
     {
-        private static IDictionary<string, object> saved = new Dictionary<string, object>();
+        private static string File => Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? AppContext.BaseDirectory, "PropertyStore.forms");
+
+        private static readonly DataContractSerializer serializer = new DataContractSerializer(typeof(Dictionary<string, object>));
 
         public Task<IDictionary<string, object>> DeserializePropertiesAsync()
         {
-            return Task.FromResult<IDictionary<string, object>>(new Dictionary<string, object>(saved));
+            if (!System.IO.File.Exists(File))
+            {
+                return Task.FromResult<IDictionary<string, object>>(new Dictionary<string, object>());
+            }
+            using (var stream = System.IO.File.OpenRead(File))
+            {
+                return Task.FromResult<IDictionary<string, object>>((Dictionary<string, object>)serializer.ReadObject(stream));
+            }
         }
 
         public Task SerializePropertiesAsync(IDictionary<string, object> properties)
         {
-            saved = new Dictionary<string, object>(properties);
+            lock (serializer)
+            {
+                using (var stream = System.IO.File.Create(File))
+                {
+                    serializer.WriteObject(stream, new Dictionary<string, object>(properties));
+                }
+            }
             return Task.CompletedTask;
         }
     }
