@@ -223,10 +223,12 @@ namespace Xamarin.Forms.Platform.Android
         {
             lock (serializer)
             {
-                using (var stream = System.IO.File.Create(File))
+                // Written beside and then moved in place, so a device switched off mid-write keeps the last store.
+                using (var stream = System.IO.File.Create(File + ".new"))
                 {
                     serializer.WriteObject(stream, new Dictionary<string, object>(properties));
                 }
+                System.IO.File.Move(File + ".new", File, true);
             }
             return Task.CompletedTask;
         }

@@ -1,3 +1,4 @@
+using Rallatia.Logic.ViewModels;
 using Xamarin.Forms;
 
 namespace Rallatia.Cross.Pages
@@ -7,6 +8,19 @@ namespace Rallatia.Cross.Pages
         public NotificationsPage()
         {
             this.InitializeComponent();
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            // Back closes the open notification first, as it does on the home page.
+            var main = (MainViewModel)this.BindingContext;
+            if (main.IsSelectedNotification)
+            {
+                main.SelectedNotification.CloseCommand.Execute(null);
+                return true;
+            }
+
+            return false;
         }
     }
 }
