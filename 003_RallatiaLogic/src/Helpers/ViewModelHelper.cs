@@ -631,7 +631,7 @@ namespace Rallatia.Logic.Helpers
                 }
 
                 // A DaysToShow of zero keeps every day. Otherwise a day is kept only when its date
-                // falls between the current time and the current time plus DaysToShow days.
+                // falls between today and the current time plus DaysToShow days.
                 if (eventInfo.DaysToShow == 0)
                     days.Add(day);
                 else if (day.Date.Date >= currentDay && day.Date.Date <= daysToShow)
