@@ -1070,12 +1070,17 @@ namespace Rallatia.Logic.ViewModels
         }
 
         /// <summary>
-        /// The caller shows the progress dialog around this and LoadSponsorsActivity.
+        /// The caller shows the progress dialog around this and LoadSponsorsActivity. With a single
+        /// person the caller opens that person's detail page, so the person is selected here.
         /// </summary>
         public async Task LoadPeopleActivity(string activityId, MenuItemViewModel menuItem)
         {
             var response = await this.apiService.GetPeopleByActivity(activityId);
             ViewModelHelper.SetPeople(this.People, response?.People, this.ApplicationInfo, menuItem);
+            if (this.People.Count == 1)
+            {
+                this.SelectedPerson = this.People[0];
+            }
         }
 
         public async Task LoadSponsorsActivity(string activityId, MenuItemViewModel menuItem)
