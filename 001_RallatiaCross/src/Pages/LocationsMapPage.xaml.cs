@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 using System.Globalization;
 using Rallatia.Logic.ViewModels;
 using Xamarin.Forms;
@@ -10,13 +11,26 @@ namespace Rallatia.Cross.Pages
         public LocationsMapPage()
         {
             this.InitializeComponent();
-
-            // The picker's filter changes Locations in place, so the pins follow that list.
-            ((MainViewModel)this.BindingContext).Locations.CollectionChanged += (sender, e) => this.ShowPins();
-            this.ShowPins();
         }
 
-        private void ShowPins()
+        /// <summary>
+        /// The picker's filter changes Locations in place, so the pins follow that list while the
+        /// page is shown; OnDisappearing stops following it.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            ((MainViewModel)this.BindingContext).Locations.CollectionChanged += this.ShowPins;
+            this.ShowPins(null, null);
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            ((MainViewModel)this.BindingContext).Locations.CollectionChanged -= this.ShowPins;
+        }
+
+        private void ShowPins(object sender, NotifyCollectionChangedEventArgs e)
         {
             this.map.Pins.Clear();
             foreach (var location in ((MainViewModel)this.BindingContext).Locations)

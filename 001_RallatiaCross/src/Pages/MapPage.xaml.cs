@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 using System.Globalization;
 using Rallatia.Logic.ViewModels;
 using Xamarin.Forms;
@@ -10,13 +11,26 @@ namespace Rallatia.Cross.Pages
         public MapPage()
         {
             this.InitializeComponent();
-
-            // The picker's filter changes MapActivities in place, so the pins follow that list.
-            ((MainViewModel)this.BindingContext).MapActivities.CollectionChanged += (sender, e) => this.ShowPins();
-            this.ShowPins();
         }
 
-        private void ShowPins()
+        /// <summary>
+        /// The picker's filter changes MapActivities in place, so the pins follow that list while the
+        /// page is shown; OnDisappearing stops following it.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            ((MainViewModel)this.BindingContext).MapActivities.CollectionChanged += this.ShowPins;
+            this.ShowPins(null, null);
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            ((MainViewModel)this.BindingContext).MapActivities.CollectionChanged -= this.ShowPins;
+        }
+
+        private void ShowPins(object sender, NotifyCollectionChangedEventArgs e)
         {
             this.map.Pins.Clear();
             foreach (var activity in ((MainViewModel)this.BindingContext).MapActivities)
