@@ -1,48 +1,16 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Threading.Tasks;
 using EventApi;
 using Infrastructure.Common;
-using Infrastructure.Common.Contracts;
-using Infrastructure.Common.Services;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
-using Rallatia.Cross.Services;
-using Rallatia.Logic.Contracts;
 using Rallatia.Logic.Services;
 using Xunit;
 
 namespace Rallatia.Tests
 {
-    /// <summary>
-    /// Autofac-free container holding the app's own services, a new instance per Resolve as the
-    /// app's container gives them.
-    /// </summary>
-    internal class TestContainer : IDependencyContainerService
-    {
-        private readonly Dictionary<System.Type, Func<object>> factories = new Dictionary<System.Type, Func<object>>
-        {
-            [typeof(ILocalizedSettingsService)] = () => new LocalizedSettingsService(),
-            [typeof(IJsonService)] = () => new JsonService(),
-            [typeof(IHttpClientService)] = () => new HttpClientService(),
-            [typeof(IFileService)] = () => new FileService(),
-            [typeof(IDownloadService)] = () => new DownloadService(),
-            [typeof(IDbConnectionService)] = () => new SqliteConnectionService(),
-            [typeof(ILocalDataService)] = () => new LocalDataService(),
-        };
-
-        public T Resolve<T>() where T : class
-        {
-            return (T)this.factories[typeof(T)]();
-        }
-
-        public void ResetViewModel<T>() where T : class
-        {
-        }
-    }
-
     /// <summary>
     /// Runs the event API stand-in with the example event at the address the settings name, and
     /// gives the app's files a home of their own: FileService writes under MyDocuments, which is

@@ -22,7 +22,7 @@ namespace Rallatia.Tests
 
         public LogicHelperTests()
         {
-            BindableBase.Container = new LogicTestContainer();
+            BindableBase.Container = new TestContainer();
         }
 
         private static Activity NewActivity(string id, DateTime date, DateTime endDate, string category) =>
@@ -130,7 +130,7 @@ namespace Rallatia.Tests
 
     public class LogicFormValidationTests
     {
-        private readonly LogicTestContainer container = new LogicTestContainer();
+        private readonly TestContainer container = new TestContainer();
 
         public LogicFormValidationTests()
         {
