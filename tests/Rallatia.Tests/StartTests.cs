@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Android.App;
 using Infrastructure.Common;
 using Infrastructure.Common.Contracts;
@@ -41,8 +40,9 @@ namespace Rallatia.Tests
         };
 
         /// <summary>
-        /// Wipes the app's files, creates MainActivity and runs OnCreate, then pumps the UI loop
-        /// until the loading page has been replaced (at most 30 seconds).
+        /// Wipes the app's files and starts the app on the device stand-in, which creates
+        /// MainActivity and runs OnCreate; afterCreate looks at it before the UI loop runs on until
+        /// the app is idle.
         /// </summary>
         private static MainViewModel StartApp(Action afterCreate = null)
         {
@@ -52,17 +52,10 @@ namespace Rallatia.Tests
                 Directory.Delete(files, true);
             }
 
-            var activity = new Rallatia.Cross.Droid.MainActivity();
-            activity.PerformCreate(null);
+            var device = new Phone.Device();
+            device.Start(settle: false);
             afterCreate?.Invoke();
-
-            DateTime end = DateTime.Now.AddSeconds(30);
-            while (DateTime.Now < end && Xamarin.Forms.Application.Current.MainPage is LoadingPageiOS)
-            {
-                DeviceScreen.RunPending();
-                Thread.Sleep(20);
-            }
-            DeviceScreen.RunPending();
+            device.Wait();
 
             return ((ViewModelLocator)Xamarin.Forms.Application.Current.Resources["Locator"]).Main;
         }
