@@ -15,46 +15,11 @@ using Xunit;
 namespace Rallatia.Tests
 {
     /// <summary>
-    /// The jobs that the app does on the phone, driven through the device stand-in as a user
-    /// would: MainActivity, the real App and the stand-ins, with the event API on 127.0.0.1:5080.
+    /// The start-up jobs: loading, the home pages, the error and out-of-service pages, back,
+    /// resume and push.
     /// </summary>
-    public class DeviceJobsTests : IDisposable
+    public class DeviceJobsTests : DeviceTests
     {
-        private static readonly string Data = Path.Combine(AppContext.BaseDirectory, "data");
-        private readonly string changedData = Path.Combine(Path.GetTempPath(), "rallatia-device-" + Guid.NewGuid().ToString("N"));
-        private readonly Device device = new Device();
-        private EventApiServer server;
-
-        /// <summary>
-        /// A phone with the app freshly installed, online, with nothing on its screen.
-        /// </summary>
-        public DeviceJobsTests()
-        {
-            string appData = Path.Combine(Data, "com.example.eventapp");
-            if (Directory.Exists(appData))
-            {
-                Directory.Delete(appData, true);
-            }
-            CrossConnectivity.Current.IsConnected = true;
-            while (DeviceScreen.Dialog != null)
-            {
-                DeviceScreen.Press(DeviceScreen.Dialog.Buttons[0]);
-            }
-            DeviceScreen.RunPending();
-            DeviceScreen.Notifications.Clear();
-            DeviceScreen.OpenedLinks.Clear();
-            DeviceScreen.StartedIntents.Clear();
-        }
-
-        public void Dispose()
-        {
-            this.server?.Stop();
-            if (Directory.Exists(this.changedData))
-            {
-                Directory.Delete(this.changedData, true);
-            }
-        }
-
         [Fact]
         public void StartShowsTheLoadingPageThenTheHomePageWithTheEventsMenuAndColours()
         {
@@ -209,49 +174,11 @@ namespace Rallatia.Tests
 
         #region Helpers
 
-        /// <summary>
-        /// Serves the example event, or a copy of it whose application record change edits.
-        /// </summary>
-        private void Serve(Action<JObject> change = null)
-        {
-            this.server?.Stop();
-            string folder = Data;
-            if (change != null)
-            {
-                folder = this.changedData;
-                foreach (string file in Directory.GetFiles(Data, "*.json"))
-                {
-                    Directory.CreateDirectory(folder);
-                    File.Copy(file, Path.Combine(folder, Path.GetFileName(file)), true);
-                }
-                CopyFolder(Path.Combine(Data, "public"), Path.Combine(folder, "public"));
-                var applications = JArray.Parse(File.ReadAllText(Path.Combine(folder, "applications.json")));
-                change((JObject)applications[0]);
-                File.WriteAllText(Path.Combine(folder, "applications.json"), applications.ToString());
-            }
-            this.server = EventApiServer.Start(folder, "http://127.0.0.1:5080");
-        }
-
         private string StartWithHomeStyle(int style, bool paid)
         {
             this.Serve(app => { app["HomeStyle"]["EnumId"] = style; app["ShowStreamingAtHome"] = true; app["StreamingEmbedded"] = app["StreamingUrl"]; });
             this.server.IsPaid = paid;
             return this.device.Start();
-        }
-
-        private static void CopyFolder(string from, string to)
-        {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
-            }
-        }
-
-        private static string Text(string key)
-        {
-            return AppResources.ResourceManager.GetString(key);
         }
 
         #endregion
