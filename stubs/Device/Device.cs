@@ -226,7 +226,7 @@ namespace Phone
                 foreach (ToolbarItem item in page.ToolbarItems)
                 {
                     int start = this.texts.Count;
-                    this.Show(lines, "toolbar: (", item.Text, ")");
+                    this.Show(lines, "toolbar: (", item.Text ?? Source(item.IconImageSource), ")");
                     this.Target(start, ((IMenuItemController)item).Activate);
                 }
                 page = flyout != null ? (flyout.IsPresented ? flyout.Flyout : flyout.Detail) : (page as NavigationPage)?.CurrentPage;

@@ -396,6 +396,7 @@ namespace Rallatia.Logic.ViewModels
             var main = this.GetInstance<MainViewModel>();
 
             int newId = await this.localDataService.AddFavorite(ViewModelHelper.GetFavorite(this));
+            this.Id = newId;
 
             if (main.Days != null && main.Days.Count > 0)
             {

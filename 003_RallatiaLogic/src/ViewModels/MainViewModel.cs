@@ -589,7 +589,7 @@ namespace Rallatia.Logic.ViewModels
 
         /// <summary>
         /// Looks through the loaded schedule's activities by name and keywords, ignoring case, and
-        /// shows what it found on SearchActivityPage.
+        /// shows what it found on SearchActivityPage, an activity on several days once.
         /// </summary>
         private async void SearchActivity(string text)
         {
@@ -597,7 +597,8 @@ namespace Rallatia.Logic.ViewModels
             this.FoundActivities.Clear();
             foreach (var activity in this.Days.SelectMany(d => d.Activities)
                                         .Where(a => (a.Name != null && a.Name.Contains(text, StringComparison.OrdinalIgnoreCase))
-                                                || (a.Keywords != null && a.Keywords.Contains(text, StringComparison.OrdinalIgnoreCase))))
+                                                || (a.Keywords != null && a.Keywords.Contains(text, StringComparison.OrdinalIgnoreCase)))
+                                        .GroupBy(a => a.ActivityId).Select(g => g.First()))
             {
                 this.FoundActivities.Add(activity);
             }
@@ -909,12 +910,17 @@ namespace Rallatia.Logic.ViewModels
             }
         }
 
+        /// <summary>
+        /// Builds the favourites' days, selects the first (none when there are no favourites) and
+        /// opens the favourites page.
+        /// </summary>
         public async void LoadFavorites()
         {
             this.progressDialogService.Show(true, "");
             try
             {
                 ViewModelHelper.SetDays(this.DaysFavorites, await this.localDataService.GetFavorites(), this.ApplicationInfo, this.SelectedMenuItem.IsGroupingEnabled);
+                this.SelectedDayFavorite = this.DaysFavorites.FirstOrDefault();
                 this.ActiveFilter("FavoritesPage");
             }
             finally
