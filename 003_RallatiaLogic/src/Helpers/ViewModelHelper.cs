@@ -918,7 +918,8 @@ namespace Rallatia.Logic.Helpers
                     Description = child.Description,
                     PodcastUrl = child.PodcastUrl,
                     EventFontColor = eventInfo.FontColor,
-                    VideoUrl = child.VideoUrl
+                    VideoUrl = child.VideoUrl,
+                    Type = child.Type == null ? null : new TypeViewModel { Color = child.Type.Color, FontColor = child.Type.FontColor }
                 });
             }
             return childrenList;
