@@ -40,11 +40,13 @@ namespace Android.Media
         }
 
         /// <summary>
-        /// Returns at once; Prepared follows on the UI loop, or Error when the source is no absolute URI.
+        /// Returns at once; Prepared follows on the UI loop, or Error when the source is neither an
+        /// absolute URI nor, as a path with no scheme, a file that exists.
         /// </summary>
         public void PrepareAsync()
         {
-            bool valid = System.Uri.IsWellFormedUriString(this.source?.ToString(), UriKind.Absolute);
+            string text = this.source?.ToString();
+            bool valid = System.IO.Path.IsPathRooted(text) ? System.IO.File.Exists(text) : System.Uri.IsWellFormedUriString(text, UriKind.Absolute);
             DeviceScreen.Post(() => (valid ? this.Prepared : this.Error)?.Invoke(this, EventArgs.Empty));
         }
 

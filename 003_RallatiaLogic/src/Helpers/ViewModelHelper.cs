@@ -816,7 +816,7 @@ namespace Rallatia.Logic.Helpers
                         if (!string.IsNullOrEmpty(issue.PodcastUrl))
                         {
                             var imageUrlList = issue.PodcastUrl.Split('/').ToList();                            
-                            issue.PodcastUrl = Path.Combine(imageUrlList.Last());
+                            issue.PodcastUrl = Path.Combine(Path.GetTempPath(), imageUrlList.Last());
                         }
 
                         IssueViewModel issueVM = new IssueViewModel()
