@@ -286,6 +286,7 @@ namespace Phone
                     break;
                 case Image image:
                     lines.Add(pad + "Image " + Source(image.Source));
+                    this.texts.Add(Source(image.Source) ?? string.Empty);
                     break;
                 case WebView web:
                     string html = (web.Source as HtmlWebViewSource)?.Html;
