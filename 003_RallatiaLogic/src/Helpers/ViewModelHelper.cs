@@ -816,7 +816,7 @@ namespace Rallatia.Logic.Helpers
                         if (!string.IsNullOrEmpty(issue.PodcastUrl))
                         {
                             var imageUrlList = issue.PodcastUrl.Split('/').ToList();                            
-                            issue.PodcastUrl = Path.Combine(imageUrlList.Last());
+                            issue.PodcastUrl = Path.Combine(Path.GetTempPath(), imageUrlList.Last());
                         }
 
                         IssueViewModel issueVM = new IssueViewModel()
@@ -918,7 +918,8 @@ namespace Rallatia.Logic.Helpers
                     Description = child.Description,
                     PodcastUrl = child.PodcastUrl,
                     EventFontColor = eventInfo.FontColor,
-                    VideoUrl = child.VideoUrl
+                    VideoUrl = child.VideoUrl,
+                    Type = child.Type == null ? null : new TypeViewModel { Color = child.Type.Color, FontColor = child.Type.FontColor }
                 });
             }
             return childrenList;
