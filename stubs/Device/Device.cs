@@ -151,9 +151,10 @@ namespace Phone
         }
 
         /// <summary>
-        /// Runs the UI loop until nothing is queued, no HTTP request is out, the app uses no
-        /// processor, no progress dialog (but one under a dialog, which waits on the user) or running
-        /// activity indicator shows and the screen has not changed for a while; returns the screen.
+        /// Runs the UI loop until nothing is queued, no HTTP request or database call is out, the app
+        /// uses no processor, no progress dialog (but one under a dialog, which waits on the user) or
+        /// running activity indicator shows and the screen has not changed for a while; returns the
+        /// screen.
         /// </summary>
         public string Wait()
         {
@@ -169,7 +170,7 @@ namespace Phone
                 bool busy = (process.TotalProcessorTime - cpu).Ticks > (watch.Elapsed - wall).Ticks / 2;
                 cpu = process.TotalProcessorTime;
                 wall = watch.Elapsed;
-                if (ran > 0 || now != screen || HttpWatch.InFlight > 0 || busy || DeviceScreen.Progress != null && DeviceScreen.Dialog == null || now.Contains("(busy)"))
+                if (ran > 0 || now != screen || HttpWatch.InFlight > 0 || SQLite.Net.Async.SQLiteAsyncConnection.Pending > 0 || busy || DeviceScreen.Progress != null && DeviceScreen.Dialog == null || now.Contains("(busy)"))
                 {
                     screen = now;
                     quietSince = watch.Elapsed;

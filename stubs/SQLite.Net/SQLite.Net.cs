@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using SQLite.Net.Platform.XamarinAndroid;
 
@@ -77,19 +78,32 @@ namespace SQLite.Net.Async
             this.connectionFactory = connectionFactory;
         }
 
+        /// <summary>
+        /// How many calls are running on the database, so the device knows when the app waits on one.
+        /// </summary>
+        public static int Pending;
+
         internal Task<TResult> Run<TResult>(Type table, Func<SQLite.SQLiteConnection, TResult> work)
         {
+            Interlocked.Increment(ref Pending);
             return Task.Run(() =>
             {
-                if (connection == null)
+                try
                 {
-                    connection = connectionFactory();
+                    if (connection == null)
+                    {
+                        connection = connectionFactory();
+                    }
+                    return connection.Run(c =>
+                    {
+                        Map(c, table);
+                        return work(c);
+                    });
                 }
-                return connection.Run(c =>
+                finally
                 {
-                    Map(c, table);
-                    return work(c);
-                });
+                    Interlocked.Decrement(ref Pending);
+                }
             });
         }
 
