@@ -50,7 +50,7 @@ namespace Rallatia.Tests
         [Fact]
         public void AboutShowsTheEventItsMapUntilBackAndOpensTheChat()
         {
-            JToken app = JArray.Parse(File.ReadAllText(Path.Combine(Data, "applications.json")))[0];
+            JToken app = ExampleApplication();
             string screen = this.Open("About");
             foreach (string property in new[] { "Name", "Organizer", "About", "Phone", "Email", "Address" })
             {
@@ -72,7 +72,7 @@ namespace Rallatia.Tests
         [Fact]
         public void PoliciesWebContentAndLinkShowTheirContent()
         {
-            JToken app = JArray.Parse(File.ReadAllText(Path.Combine(Data, "applications.json")))[0];
+            JToken app = ExampleApplication();
             string screen = this.Open("Privacy");
             Assert.Contains("> PoliciesPage", screen);
             Assert.Contains((string)app["Policies"], screen);

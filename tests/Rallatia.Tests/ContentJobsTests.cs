@@ -214,13 +214,13 @@ namespace Rallatia.Tests
         {
             string screen = this.Open("Places map");
             Assert.Contains("> LocationsMapPage", screen);
-            Assert.Equal(4, screen.Split('\n').Count(l => l.Contains("pin ")));
+            Assert.Equal(4, Pins(screen));
 
             screen = this.device.Command("pick Filter = Services");
             Assert.Contains("pin First aid 43.3612, -8.4101", screen);
             Assert.Contains("pin Information point", screen);
             Assert.DoesNotContain("pin Main stage", screen);
-            Assert.Equal(4, this.device.Command("pick Filter = All").Split('\n').Count(l => l.Contains("pin ")));
+            Assert.Equal(4, Pins(this.device.Command("pick Filter = All")));
 
             // With no locations the entry stays on the home page.
             this.device.Command("back");

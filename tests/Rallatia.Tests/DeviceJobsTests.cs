@@ -155,7 +155,7 @@ namespace Rallatia.Tests
         [Fact]
         public void PushRegistersWithTheHubAndShowsAMessageAsANotification()
         {
-            JToken app = JArray.Parse(File.ReadAllText(Path.Combine(Data, "applications.json")))[0];
+            JToken app = ExampleApplication();
             var hub = new NotificationHub((string)app["HubName"], (string)app["HubConnectionString"]);
             hub.UnregisterNativeAsync().Wait();
             this.Serve();

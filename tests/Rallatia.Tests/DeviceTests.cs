@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Android.App;
 using EventApi;
 using Newtonsoft.Json.Linq;
@@ -99,6 +100,22 @@ namespace Rallatia.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
                 File.Copy(file, target, true);
             }
+        }
+
+        /// <summary>
+        /// The example event's application record.
+        /// </summary>
+        protected static JToken ExampleApplication()
+        {
+            return JArray.Parse(File.ReadAllText(Path.Combine(Data, "applications.json")))[0];
+        }
+
+        /// <summary>
+        /// How many map pins the screen shows.
+        /// </summary>
+        protected static int Pins(string screen)
+        {
+            return screen.Split(Environment.NewLine).Count(line => line.TrimStart().StartsWith("pin "));
         }
 
         protected static string Text(string key)

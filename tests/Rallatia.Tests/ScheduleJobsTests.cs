@@ -189,10 +189,5 @@ namespace Rallatia.Tests
         {
             return BindableBase.Container.Resolve<ILocalDataService>().GetFavorites().Result;
         }
-
-        private static int Pins(string screen)
-        {
-            return screen.Split(System.Environment.NewLine).Count(line => line.TrimStart().StartsWith("pin "));
-        }
     }
 }

@@ -598,7 +598,7 @@ namespace Rallatia.Logic.ViewModels
             foreach (var activity in this.Days.SelectMany(d => d.Activities)
                                         .Where(a => (a.Name != null && a.Name.Contains(text, StringComparison.OrdinalIgnoreCase))
                                                 || (a.Keywords != null && a.Keywords.Contains(text, StringComparison.OrdinalIgnoreCase)))
-                                        .GroupBy(a => a.ActivityId).Select(g => g.First()))
+                                        .DistinctBy(a => a.ActivityId))
             {
                 this.FoundActivities.Add(activity);
             }
