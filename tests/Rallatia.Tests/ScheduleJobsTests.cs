@@ -81,10 +81,28 @@ namespace Rallatia.Tests
             this.device.Command("back");
             Assert.Contains("[icon-unfavorite.png]", this.device.Command("tap Knot-tying workshop"));
             Assert.Empty(Favorites());
-            Assert.Equal(0, this.device.Activity.ContentResolver.Delete(Android.Net.Uri.Parse(CalendarContract.Events.ContentUri + "/" + stored.ReminderId), null, null));
+            Assert.Equal(0, this.DeleteReminder(stored.ReminderId));
             this.device.Command("back");
             this.device.Command("back");
             Assert.DoesNotContain("Knot-tying workshop", this.device.Command("tap My schedule"));
+
+            // Each day of the market is a favourite of its own: removing Sunday's keeps Saturday's
+            // reminder.
+            this.device.Command("back");
+            this.device.Command("tap Schedule");
+            foreach (string day in new[] { "sáb. 13", "dom. 14" })
+            {
+                this.device.Command("tap " + day);
+                this.device.Command("tap Harbor craft market");
+                this.device.Command("tap icon-unfavorite.png");
+                this.device.Command("back");
+            }
+            Favorite saturday = Favorites().Single(f => f.StartDate.Day == 13), sunday = Favorites().Single(f => f.StartDate.Day == 14);
+            this.device.Command("tap Harbor craft market");
+            this.device.Command("tap icon-favorite.png");
+            Assert.Equal(saturday.Id, Favorites().Single().Id);
+            Assert.Equal(0, this.DeleteReminder(sunday.ReminderId));
+            Assert.Equal(1, this.DeleteReminder(saturday.ReminderId));
         }
 
         [Fact]
@@ -136,6 +154,15 @@ namespace Rallatia.Tests
             this.device.Command("tap icon-favorite.png");
             Assert.Empty(Favorites());
 
+            // Opened again, the list knows a stored favourite, and removing it there deletes its row.
+            this.device.Command("tap icon-unfavorite.png");
+            this.device.Command("back");
+            this.device.Command("back");
+            this.device.Command("tap Latest activities");
+            Assert.Contains("[icon-favorite.png]", this.device.Command("tap Closing concert"));
+            this.device.Command("tap icon-favorite.png");
+            Assert.Empty(Favorites());
+
             this.Serve("activities.json", activities => activities.Clear());
             this.device.Start();
             Assert.Contains(Text("NoActivitiesDialogMessage"), this.device.Command("tap Latest activities"));
@@ -183,6 +210,11 @@ namespace Rallatia.Tests
         {
             var page = (ContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
             return page.FindByName<StackLayout>("Days").Children.Cast<Button>().ToList();
+        }
+
+        private int DeleteReminder(string reminderId)
+        {
+            return this.device.Activity.ContentResolver.Delete(Android.Net.Uri.Parse(CalendarContract.Events.ContentUri + "/" + reminderId), null, null);
         }
 
         private static List<Favorite> Favorites()

@@ -998,9 +998,11 @@ namespace Rallatia.Logic.Helpers
 
             foreach (var item in favorites)
             {
-                var findedActivity = activitiesCollection.Where(a => a.Id == item.Id).FirstOrDefault();
+                var findedActivity = activitiesCollection.Where(a => a.ActivityId == item.ActivityId && a.Date.Date == item.StartDate.Date).FirstOrDefault();
                 if (findedActivity != null)
                 {
+                    findedActivity.Id = item.Id;
+                    findedActivity.ReminderId = item.ReminderId;
                     findedActivity.IsFavorite = true;
                 }
             }

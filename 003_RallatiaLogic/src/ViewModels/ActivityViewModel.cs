@@ -310,13 +310,13 @@ namespace Rallatia.Logic.ViewModels
         #region Methods
 
         /// <summary>
-        /// Matches on ActivityId, not on the local Id; returns null when no stored favorite has
-        /// that activity.
+        /// Matches on ActivityId and this entry's calendar day, not on the local Id; returns null
+        /// when no stored favorite has that activity on that day.
         /// </summary>
         private async Task<Favorite> GetFavorite(string InternalId)
         {
             var list = await this.localDataService.GetFavorites();
-            return list.Where(f => f.ActivityId == InternalId).FirstOrDefault();
+            return list.Where(f => f.ActivityId == InternalId && f.StartDate.Date == this.Date.Date).FirstOrDefault();
         }
 
         /// <summary>
