@@ -97,7 +97,8 @@ namespace Rallatia.Tests
                 this.device.Command("tap icon-unfavorite.png");
                 this.device.Command("back");
             }
-            Favorite saturday = Favorites().Single(f => f.StartDate.Day == 13), sunday = Favorites().Single(f => f.StartDate.Day == 14);
+            List<Favorite> market = Favorites();
+            Favorite saturday = market.Single(f => f.StartDate.Day == 13), sunday = market.Single(f => f.StartDate.Day == 14);
             this.device.Command("tap Harbor craft market");
             this.device.Command("tap icon-favorite.png");
             Assert.Equal(saturday.Id, Favorites().Single().Id);
