@@ -46,7 +46,13 @@ namespace Rallatia.Tests
         {
             BindableBase.Container = new TestContainer();
             CrossConnectivity.Current.IsConnected = true;
+            if (Directory.Exists(Cache))
+            {
+                Directory.Delete(Cache, true);
+            }
         }
+
+        private static string Cache => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Cache");
 
         public void Dispose()
         {
@@ -71,6 +77,7 @@ namespace Rallatia.Tests
             var api = await StartedApi();
 
             var plain = await api.GetActivities(VersionId, false);
+            Directory.Delete(Cache, true);
             var compressed = await api.GetActivities(VersionId, true);
 
             Assert.Equal(HttpStatusCode.OK, plain.HttpResponse.StatusCode);
@@ -87,6 +94,9 @@ namespace Rallatia.Tests
             var api = await StartedApi();
             var fresh = await api.GetActivities(VersionId, true);
             Assert.NotNull(fresh.HttpResponse);
+            // Within the cache time the file itself answers; older, the server is asked again.
+            Assert.Null((await api.GetActivities(VersionId, true)).HttpResponse);
+            File.SetCreationTime(Path.Combine(Cache, "GetActivities_" + VersionId), DateTime.Now.AddDays(-2));
 
             api.InitializeApi("http://127.0.0.1:5080", "not-the-event-key");
             var fallback = await api.GetActivities(VersionId, true);
@@ -96,19 +106,22 @@ namespace Rallatia.Tests
             Assert.Equal(JsonConvert.SerializeObject(fresh.Activities), JsonConvert.SerializeObject(fallback.Activities));
         }
             [Fact]
-        public async Task OfflineGivesTheSavedAdminRecordOrRequestTimeout()
+        public async Task OfflineGivesTheSavedAdminRecordAndActivitiesOrRequestTimeout()
         {
             var api = await StartedApi();
+            var fresh = await api.GetActivities(VersionId, true);
             CrossConnectivity.Current.IsConnected = false;
 
             var admin = await api.GetApplicationAdmin(new LocalizedSettingsService().GetSetting("ApplicationId"));
             var menu = await api.GetMenuItems(VersionId);
             var activities = await api.GetActivities(VersionId, true);
+            var unread = await api.GetActivities("ver-not-read", true);
 
             Assert.Equal(HttpStatusCode.OK, admin.HttpResponse.StatusCode);
             Assert.Equal("http://127.0.0.1:5080", admin.ApplicationApiInfo.Url);
             Assert.Equal(HttpStatusCode.RequestTimeout, menu.HttpResponse.StatusCode);
-            Assert.Equal(HttpStatusCode.RequestTimeout, activities.HttpResponse.StatusCode);
+            Assert.Equal(JsonConvert.SerializeObject(fresh.Activities), JsonConvert.SerializeObject(activities.Activities));
+            Assert.Equal(HttpStatusCode.RequestTimeout, unread.HttpResponse.StatusCode);
         }
 
         [Fact]

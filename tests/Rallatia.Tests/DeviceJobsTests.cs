@@ -124,6 +124,26 @@ namespace Rallatia.Tests
         }
 
         [Fact]
+        public void TopElementsWhoseEntryIsGoneAtHomeOpenNothing()
+        {
+            this.StartWithHomeStyle(2, paid: true);
+            this.device.Command("tap Close");
+
+            // A news item renamed since the home was built: its entry says there are no news.
+            this.Serve("issues.json", issues => issues.First(i => (string)i["Title"] == "Programme announced")["Title"] = "Programme changed");
+            Assert.Contains(Text("NoIssuesDialogMessage"), this.device.Command("tap Programme announced"));
+            this.device.Command("tap " + Text("OkDialogButton"));
+
+            // Offline, the notices list is gone: the home's Add reminder adds none.
+            this.device.Command("offline");
+            this.device.Command("tap Notices");
+            this.device.Command("back");
+            string home = this.device.Command("tap Add reminder");
+            Assert.DoesNotContain(Text("ReminderCreatedDialogMessage"), home);
+            Assert.Contains("[Add reminder]", home);
+        }
+
+        [Fact]
         public void BackAsksToLeaveOnTheHomePageAndGoesBackElsewhere()
         {
             this.Serve();

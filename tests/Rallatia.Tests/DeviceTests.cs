@@ -60,11 +60,17 @@ namespace Rallatia.Tests
         }
 
         /// <summary>
-        /// Serves a copy of the example event whose list in file change edits.
+        /// Serves a copy of the example event whose list in file change edits. The phone's cached
+        /// answers go, as once they are older than the app's cache time.
         /// </summary>
         protected void Serve(string file, Action<JArray> change)
         {
             this.server?.Stop();
+            string cache = Path.Combine(Data, "com.example.eventapp", "files", "Documents", "Cache");
+            if (Directory.Exists(cache))
+            {
+                Directory.Delete(cache, true);
+            }
             string folder = Data;
             if (change != null)
             {

@@ -58,6 +58,8 @@ namespace Rallatia.Tests
             Assert.Equal(new[] { "talks" }, days[0].Categories.Select(c => c.Name));
             Assert.Equal(new[] { "food", "talks" }, days[1].Categories.Select(c => c.Name).OrderBy(n => n));
             Assert.Equal(new[] { "single" }, days[1].Categories.Single(c => c.Name == "food").Activities.Select(a => a.ActivityId));
+            // An activity with no end lasts an hour.
+            Assert.Equal(single.Date.AddHours(1), days[1].Activities.Single(a => a.ActivityId == "single").EndDate);
         }
 
         [Fact]

@@ -164,6 +164,11 @@ namespace Rallatia.Tests
             this.device.Command("tap icon-favorite.png");
             Assert.Empty(Favorites());
 
+            // An activity whose category is not among the event's is still listed.
+            this.Serve("activities.json", activities => activities.Single(a => (string)a["Id"] == "act-northcoast")["CategoryId"] = "cat-unknown");
+            this.device.Start();
+            Assert.Contains("- Sailing the north coast", this.device.Command("tap Latest activities"));
+
             this.Serve("activities.json", activities => activities.Clear());
             this.device.Start();
             Assert.Contains(Text("NoActivitiesDialogMessage"), this.device.Command("tap Latest activities"));

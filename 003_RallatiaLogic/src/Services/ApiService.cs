@@ -38,7 +38,8 @@ namespace Rallatia.Logic.Services
         private string adminApiServiceUrl;
         private string adminApiServiceKey;
         private string analyticsUrl;
-        private int cacheTime;
+        // Hours that a cache file counts as recent for ExistRecentCache.
+        private int cacheTime = 24;
 
         /// <summary>
         /// Services are resolved through GetInstance, so they must be registered before this type
@@ -111,9 +112,8 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception ex)
             {
-                // The catch block cannot await here, so the cache read is blocked on with Result.
                 // If no file exists, the returned response is null.
-                return this.GetCache<GetApplicationVersionResponse>(fileName).Result;
+                return await this.GetCache<GetApplicationVersionResponse>(fileName);
             }
         }
 
@@ -244,7 +244,7 @@ namespace Rallatia.Logic.Services
                 // Any failure, including a decompression or deserialization error, falls back to
                 // whatever file exists, regardless of its age. The result is null when there is no
                 // file.
-                return this.GetCache<GetActivitiesResponse>(fileName).Result;
+                return await this.GetCache<GetActivitiesResponse>(fileName);
             }
         }
 
@@ -303,7 +303,7 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception ex)
             {
-                return this.GetCache<GetPeopleResponse>(fileName).Result;
+                return await this.GetCache<GetPeopleResponse>(fileName);
             }
         }
 
@@ -474,7 +474,7 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception ex)
             {
-                return this.GetCache<GetSponsorsResponse>(fileName).Result;
+                return await this.GetCache<GetSponsorsResponse>(fileName);
             }
         }
 
@@ -760,7 +760,7 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception ex)
             {
-                return this.GetCache<GetPeopleResponse>(fileName).Result;
+                return await this.GetCache<GetPeopleResponse>(fileName);
             }
         }
 
@@ -845,7 +845,7 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception ex)
             {
-                return this.GetCache<GetIssuesResponse>(fileName).Result;
+                return await this.GetCache<GetIssuesResponse>(fileName);
             }
         }
 
@@ -898,7 +898,7 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception e)
             {
-                return this.GetCache<GetNotificationsResponse>(fileName).Result;
+                return await this.GetCache<GetNotificationsResponse>(fileName);
             }
         }
 
@@ -1028,7 +1028,7 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception ex)
             {
-                return this.GetCache<GetIssuesResponse>(fileName).Result;
+                return await this.GetCache<GetIssuesResponse>(fileName);
             }
         }
 
@@ -1089,7 +1089,7 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception ex)
             {
-                return this.GetCache<GetItemsResponse>(fileName).Result;
+                return await this.GetCache<GetItemsResponse>(fileName);
             }
         }
 
@@ -1473,7 +1473,7 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception ex)
             {
-                return this.GetCache<GetIssuesResponse>(fileName).Result;
+                return await this.GetCache<GetIssuesResponse>(fileName);
             }
         }
 
@@ -1530,7 +1530,7 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception ex)
             {
-                return this.GetCache<GetSponsorsResponse>(fileName).Result;
+                return await this.GetCache<GetSponsorsResponse>(fileName);
             }
         }
 
@@ -1590,7 +1590,7 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception ex)
             {
-                return this.GetCache<GetPeopleResponse>(fileName).Result;
+                return await this.GetCache<GetPeopleResponse>(fileName);
             }
         }
 
@@ -1642,7 +1642,7 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception e)
             {
-                return this.GetCache<GetActivitiesResponse>(fileName).Result;
+                return await this.GetCache<GetActivitiesResponse>(fileName);
             }
         }
 
@@ -1694,7 +1694,7 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception e)
             {
-                return this.GetCache<GetNotificationsResponse>(fileName).Result;
+                return await this.GetCache<GetNotificationsResponse>(fileName);
             }
         }
 
@@ -1754,7 +1754,7 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception ex)
             {
-                return this.GetCache<GetItemsResponse>(fileName).Result;
+                return await this.GetCache<GetItemsResponse>(fileName);
             }
         }
 
@@ -1799,7 +1799,7 @@ namespace Rallatia.Logic.Services
             }
             catch (Exception ex)
             {
-                return this.GetCache<GetLocationsResponse>(fileName).Result;
+                return await this.GetCache<GetLocationsResponse>(fileName);
             }
         }
 

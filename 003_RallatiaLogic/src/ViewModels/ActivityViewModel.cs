@@ -351,33 +351,33 @@ namespace Rallatia.Logic.ViewModels
                                         .FirstOrDefault()
                                         .Activities.Remove(this);
                 }
+            }
 
-                if (main.Days != null && main.Days.Count > 0)
+            if (main.Days != null && main.Days.Count > 0)
+            {
+                // In the full schedule the entries are other instances, so they are matched by
+                // Id and reset rather than removed from the list.
+                var dayAll = main.Days.Where(p => p.Date.Date == this.Date.Date).FirstOrDefault();
+                if (dayAll != null)
                 {
-                    // In the full schedule the entries are other instances, so they are matched by
-                    // Id and reset rather than removed from the list.
-                    var dayAll = main.Days.Where(p => p.Date.Date == this.Date.Date).FirstOrDefault();
-                    if (dayAll != null)
+                    var category = dayAll.Categories.Where(p => p.Id == this.Category.Id).FirstOrDefault();
+                    if (dayAll.Activities != null)
                     {
-                        var category = dayAll.Categories.Where(p => p.Id == this.Category.Id).FirstOrDefault();
-                        if (dayAll.Activities != null)
+                        var activity = dayAll.Activities.Where(p => p.Id == this.Id).FirstOrDefault();
+                        if (activity != null)
                         {
-                            var activity = dayAll.Activities.Where(p => p.Id == this.Id).FirstOrDefault();
-                            if (activity != null)
-                            {
-                                activity.Id = 0;
-                                activity.IsFavorite = false;
-                            }
+                            activity.Id = 0;
+                            activity.IsFavorite = false;
                         }
+                    }
 
-                        if (category.Activities != null)
+                    if (category.Activities != null)
+                    {
+                        var activity = category.Activities.Where(p => p.Id == this.Id).FirstOrDefault();
+                        if (activity != null)
                         {
-                            var activity = category.Activities.Where(p => p.Id == this.Id).FirstOrDefault();
-                            if (activity != null)
-                            {
-                                activity.Id = 0;
-                                activity.IsFavorite = false;
-                            }
+                            activity.Id = 0;
+                            activity.IsFavorite = false;
                         }
                     }
                 }
@@ -416,6 +416,7 @@ namespace Rallatia.Logic.ViewModels
                             if (activity != null)
                             {
                                 activity.Id = newId;
+                                activity.IsFavorite = true;
                             }
                         }
                            
@@ -427,6 +428,7 @@ namespace Rallatia.Logic.ViewModels
                         if (activity != null)
                         {
                             activity.Id = newId;
+                            activity.IsFavorite = true;
                         }
                     }
                 }
@@ -500,12 +502,12 @@ namespace Rallatia.Logic.ViewModels
                 }
             }
 
-            // EndDate is cast to a non-null value, so saving a favorite requires an end date.
+            // Without an end date, the reminder lasts one hour from the start.
             this.calendarService.AddReminder(new Infrastructure.Common.Model.Reminder()
             {
                 Id = newId,
                 StartDate = this.Date,
-                EndDate = (DateTime)this.EndDate,
+                EndDate = this.EndDate ?? this.Date.AddHours(1),
                 Description = this.Description,
                 Location = this.Location,
                 Title = this.Name,

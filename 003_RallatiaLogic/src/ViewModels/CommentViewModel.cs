@@ -284,7 +284,7 @@ namespace Rallatia.Logic.ViewModels
             {
                 this.ValidationErrors["Email"] = this.settingsService.GetSetting("EmailNullValidation");
             }
-            else if (!Regex.IsMatch(this.User.Email, @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*"))
+            else if (!Regex.IsMatch(this.User.Email, @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$"))
             {
                 this.ValidationErrors["Email"] = this.settingsService.GetSetting("EmailFormatValidation");
             }

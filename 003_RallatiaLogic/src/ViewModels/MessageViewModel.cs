@@ -102,7 +102,7 @@ namespace Rallatia.Logic.ViewModels
             {
                 ValidationErrors["Email"] = this.settingsService.GetSetting("EmailNullValidation");
             }
-            else if (!Regex.IsMatch(this.Email, @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*"))
+            else if (!Regex.IsMatch(this.Email, @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$"))
             {
                 ValidationErrors["Email"] = this.settingsService.GetSetting("EmailFormatValidation");
             }

@@ -272,13 +272,12 @@ namespace Rallatia.Logic.ViewModels
                     // The issues list is reloaded before the lookup, so the Title match runs
                     // against fresh data for ResourceTypeId.
                     await main.LoadIssues(ResourceTypeId, ContextMenuItem);
-                    if (main.Issues.Count > 0)
+                    // When no loaded issue has this Title, the no-issues dialog is shown.
+                    if (main.Issues.Any(x => x.Title == Title))
                     {
                         var Publication = main.Issues.Where(x => x.Title == Title).FirstOrDefault();
                         main.SelectedMenuItem = null;
                         main.SelectedIssue = Publication;
-                        // Publication is null when no loaded issue has this Title, even if the
-                        // list is not empty.
                         if (Publication.ChildrenIssues != null && Publication.ChildrenIssues.Count > 0)
                         {
                             main.SelectedParentIssue = Publication;
@@ -302,12 +301,17 @@ namespace Rallatia.Logic.ViewModels
                     // step throws, Hide is never reached.
                     progressDialogService.Show(true, "");
                     var activity = main.TopActivities.Where(x => x.Name == Title).FirstOrDefault();
+                    // activity is null when no top activity has this Title: nothing opens.
+                    if (activity == null)
+                    {
+                        progressDialogService.Hide();
+                        break;
+                    }
                     // The lists are replaced with empty ones before loading, so the page never
                     // shows people or sponsors from a previous activity.
                     main.People = new ObservableCollection<PersonViewModel>();
                     main.SelectedPerson = new PersonViewModel();
 
-                    // activity is null when no top activity has this Title.
                     await main.LoadPeopleActivity(activity.ActivityId, ContextMenuItem);
                     main.Sponsors = new ObservableCollection<SponsorViewModel>();
                     await main.LoadSponsorsActivity(activity.ActivityId, ContextMenuItem);
@@ -360,7 +364,12 @@ namespace Rallatia.Logic.ViewModels
         private void AddReminder()
         {
             var mainViewModel = GetInstance<MainViewModel>();
-            var notification = mainViewModel.Notifications.Where(x => x.Title == Title).FirstOrDefault();
+            var notification = mainViewModel.Notifications?.Where(x => x.Title == Title).FirstOrDefault();
+            // No reminder is added when no loaded notification has this Title.
+            if (notification == null)
+            {
+                return;
+            }
             // The local reminder is saved only inside the callback, after the calendar supplies
             // eventId, so the stored ReminderId matches the calendar entry.
             calendarService.AddReminder(ViewModelHelper.GetReminder(notification), async (eventId) =>
