@@ -10,7 +10,9 @@ namespace Java.Util
         Month = 2,
         DayOfMonth = 5,
         HourOfDay = 11,
-        Minute = 12
+        Minute = 12,
+        Second = 13,
+        Millisecond = 14
     }
 
     public class TimeZone
@@ -74,6 +76,8 @@ namespace Java.Util
                 case CalendarField.DayOfMonth: this.day = value; break;
                 case CalendarField.HourOfDay: this.hour = value; break;
                 case CalendarField.Minute: this.minute = value; break;
+                case CalendarField.Second: this.second = value; break;
+                case CalendarField.Millisecond: this.millisecond = value; break;
             }
         }
     }

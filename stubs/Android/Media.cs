@@ -75,6 +75,14 @@ namespace Android.Media
         }
 
         /// <summary>
+        /// Frees the player; it no longer plays.
+        /// </summary>
+        public void Release()
+        {
+            this.Stop();
+        }
+
+        /// <summary>
         /// Every playing player reaches the end of its media and reports Completion.
         /// </summary>
         internal static void EndPlaying()

@@ -29,7 +29,8 @@ namespace Rallatia.Cross.Services
                     dateEnd = reminder.EndDate.ToUniversalTime();
             else dateEnd = reminder.StartDate.AddHours(1).ToUniversalTime();
 
-            // Only year, month, day, hour and minute are carried into the millisecond values.
+            // Only year, month, day, hour and minute are carried into the millisecond values;
+            // seconds and milliseconds are zero.
             long startMillis = GetDateTimeMS(dateStart);
             long endMillis = GetDateTimeMS(dateEnd);
 
@@ -72,6 +73,8 @@ namespace Rallatia.Cross.Services
             c.Set(Java.Util.CalendarField.DayOfMonth, date.Day);
             c.Set(Java.Util.CalendarField.HourOfDay, date.Hour);
             c.Set(Java.Util.CalendarField.Minute, date.Minute);
+            c.Set(Java.Util.CalendarField.Second, 0);
+            c.Set(Java.Util.CalendarField.Millisecond, 0);
             // Java months run from 0 to 11, so December (12) is stored as 11.
             c.Set(Java.Util.CalendarField.Month, date.Month - 1);
             c.Set(Java.Util.CalendarField.Year, date.Year);

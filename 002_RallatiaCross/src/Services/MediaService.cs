@@ -24,6 +24,8 @@ namespace Rallatia.Cross.Services
             // the current player is resumed with Start.
             if (file != Url && state == false)
             {
+                // The previous player, finished or stopped, is released with its wake lock.
+                mediaPlayer.Release();
                 mediaPlayer = new MediaPlayer();
                 mediaPlayer.SetAudioStreamType(Stream.Music);
                 // A partial wake lock keeps the CPU running with the screen off, and it needs the
@@ -41,10 +43,7 @@ namespace Rallatia.Cross.Services
                     this.Stop();
                 };
 
-                mediaPlayer.Completion += (e, o) =>
-                {
-                    MediaEnded();
-                };
+                mediaPlayer.Completion += MediaCompleted;
 
                 await mediaPlayer.SetDataSourceAsync(Xamarin.Forms.Forms.Context, global::Android.Net.Uri.Parse(Url));
                 mediaPlayer.PrepareAsync();
@@ -61,10 +60,7 @@ namespace Rallatia.Cross.Services
             // Clearing file lets a later Play of the same URL build a fresh player.
             this.file = "";
             mediaPlayer.Stop();
-            mediaPlayer.Completion -= (e, o) =>
-                {
-                    MediaEnded();
-                };
+            mediaPlayer.Completion -= MediaCompleted;
             this.state = false;
         }
 
@@ -72,6 +68,11 @@ namespace Rallatia.Cross.Services
         public void Pause()
         {
             mediaPlayer.Pause();
+        }
+
+        private void MediaCompleted(object sender, EventArgs args)
+        {
+            MediaEnded();
         }
 
         /// <summary>

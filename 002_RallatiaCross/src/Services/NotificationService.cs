@@ -64,7 +64,8 @@ namespace Rallatia.Cross.Services
         }
 
         /// <summary>
-        /// async void, so callers never observe its exceptions. The hub name and connection string
+        /// async void, so callers never observe its exceptions; a failed hub registration is
+        /// logged. The hub name and connection string
         /// come from the main view model, which must be loaded by then. An empty id is ignored.
         /// </summary>
         protected override async void OnRegistered(Context context, string registrationId)
@@ -86,17 +87,17 @@ namespace Rallatia.Cross.Services
                     // sends, reach this device.
                     tagAllList.Add(PushHandlerBroadcastReceiver.Tag);
                     //Register the Registration Id obtained with our notification hub
-                    var hubRegistration = myHub.RegisterNativeAsync(registrationId, tagAllList);
+                    var hubRegistration = await myHub.RegisterNativeAsync(registrationId, tagAllList);
                 }
-                catch (global::System.Exception)
+                catch (global::System.Exception e)
                 {
+                    Log.Error(PushHandlerBroadcastReceiver.Tag, "Hub registration failed: " + e.Message);
                 }
             }
         }
 
         /// <summary>
-        /// Builds a new hub client from the current settings, and any failure to unregister is
-        /// swallowed.
+        /// Builds a new hub client from the current settings; a failure to unregister is logged.
         /// </summary>
         protected override async void OnUnRegistered(Context context, string registrationId)
         {
@@ -112,8 +113,9 @@ namespace Rallatia.Cross.Services
                         await myHub.UnregisterNativeAsync();
                     });
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    Log.Error(PushHandlerBroadcastReceiver.Tag, "Hub unregistration failed: " + e.Message);
                 }
             }
         }
