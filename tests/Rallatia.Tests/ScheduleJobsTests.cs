@@ -139,6 +139,16 @@ namespace Rallatia.Tests
             this.device.Command("tap vie. 12");
             this.device.Command("tap Opening concert");
             Assert.Contains(Lines("> PersonDetailPage", "  Image http://127.0.0.1:5080/images/per-tidewater.png", "  The Tidewater Band"), this.device.Command("tap People"));
+
+            // With no latitude, the map opens without a pin.
+            this.Serve("activities.json", activities => activities.Single(a => (string)a["Id"] == "act-parade")["Latitude"] = "");
+            this.device.Start();
+            this.device.Command("tap Schedule");
+            this.device.Command("tap sáb. 13");
+            this.device.Command("tap Night lantern parade");
+            string map = this.device.Command("tap Harbor promenade");
+            Assert.Contains("> ActivityDetailPage", map);
+            Assert.Equal(0, Pins(map));
         }
 
         [Fact]

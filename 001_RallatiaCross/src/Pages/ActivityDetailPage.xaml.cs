@@ -72,7 +72,7 @@ namespace Rallatia.Cross.Pages
             await this.frmMap.TranslateTo(0, 200, 1, Easing.Linear);
             await this.grdMap.FadeTo(1, 200);
             await this.frmMap.TranslateTo(0, 0, 200, Easing.Linear);
-            if (activity.Latitude != null && activity.Longitude != null)
+            if (!string.IsNullOrEmpty(activity.Latitude) && !string.IsNullOrEmpty(activity.Longitude))
             {
                 var latitude = double.Parse(activity.Latitude, System.Globalization.CultureInfo.InvariantCulture);
                 var longitude = double.Parse(activity.Longitude, System.Globalization.CultureInfo.InvariantCulture);
