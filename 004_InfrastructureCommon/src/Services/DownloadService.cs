@@ -96,23 +96,23 @@ namespace Infrastructure.Common.Services
         }
 
         /// <summary>
-        /// Unlike DownloadFiles, the try wraps the whole loop, so the first failure silently
-        /// abandons the remaining URLs.
+        /// As in DownloadFiles, each URL fails on its own, so one bad download does not stop the
+        /// rest.
         /// </summary>
         public async Task DownloadFilesTemporal(List<string> urls)
         {
-            try
+            foreach (string url in urls)
             {
-                foreach (string url in urls)
+                if (!string.IsNullOrEmpty(url))
                 {
-                    if (!string.IsNullOrEmpty(url))
+                    try
                     {
                         await DownloadTemporal(url);
                     }
+                    catch (Exception)
+                    {
+                    }
                 }
-            }
-            catch (Exception)
-            {
             }
         }
 
