@@ -65,8 +65,8 @@ namespace Rallatia.Cross.Services
 
         /// <summary>
         /// async void, so callers never observe its exceptions; a failed hub registration is
-        /// logged. The hub name and connection string
-        /// come from the main view model, which must be loaded by then. An empty id is ignored.
+        /// logged. The hub name and connection string come from the main view model, which must be
+        /// loaded by then. An empty id is ignored.
         /// </summary>
         protected override async void OnRegistered(Context context, string registrationId)
         {
