@@ -272,10 +272,10 @@ namespace Rallatia.Logic.ViewModels
                     // The issues list is reloaded before the lookup, so the Title match runs
                     // against fresh data for ResourceTypeId.
                     await main.LoadIssues(ResourceTypeId, ContextMenuItem);
+                    var Publication = main.Issues.Where(x => x.Title == Title).FirstOrDefault();
                     // When no loaded issue has this Title, the no-issues dialog is shown.
-                    if (main.Issues.Any(x => x.Title == Title))
+                    if (Publication != null)
                     {
-                        var Publication = main.Issues.Where(x => x.Title == Title).FirstOrDefault();
                         main.SelectedMenuItem = null;
                         main.SelectedIssue = Publication;
                         if (Publication.ChildrenIssues != null && Publication.ChildrenIssues.Count > 0)
