@@ -17,6 +17,7 @@ namespace Rallatia.Tests
     public abstract class DeviceTests : IDisposable
     {
         protected static readonly string Data = Path.Combine(AppContext.BaseDirectory, "data");
+        private static readonly string AppData = Path.Combine(Data, "com.example.eventapp");
         private readonly string changedData = Path.Combine(Path.GetTempPath(), "rallatia-device-" + Guid.NewGuid().ToString("N"));
         protected readonly Device device = new Device();
         protected EventApiServer server;
@@ -26,10 +27,9 @@ namespace Rallatia.Tests
         /// </summary>
         protected DeviceTests()
         {
-            string appData = Path.Combine(Data, "com.example.eventapp");
-            if (Directory.Exists(appData))
+            if (Directory.Exists(AppData))
             {
-                Directory.Delete(appData, true);
+                Directory.Delete(AppData, true);
             }
             CrossConnectivity.Current.IsConnected = true;
             while (DeviceScreen.Dialog != null)
@@ -66,7 +66,7 @@ namespace Rallatia.Tests
         protected void Serve(string file, Action<JArray> change)
         {
             this.server?.Stop();
-            string cache = Path.Combine(Data, "com.example.eventapp", "files", "Documents", "Cache");
+            string cache = Path.Combine(AppData, "files", "Documents", "Cache");
             if (Directory.Exists(cache))
             {
                 Directory.Delete(cache, true);
