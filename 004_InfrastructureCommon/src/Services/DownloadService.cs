@@ -43,9 +43,7 @@ namespace Infrastructure.Common.Services
             string fileName = string.Empty;
 
             fileName = pathSegments.LastOrDefault();
-            // Remove drops the first matching segment, so a folder with the same name as the file
-            // is removed instead of the last entry.
-            pathSegments.Remove(fileName);
+            pathSegments.RemoveAt(pathSegments.Count - 1);
             foreach (string item in pathSegments)
             {
                 folderName = folderName + "/" + item;
