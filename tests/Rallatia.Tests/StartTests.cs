@@ -23,7 +23,7 @@ namespace Rallatia.Tests
     public class StartTests
     {
         /// <summary>
-        /// The pages that the GAPS.md list of part 001 names.
+        /// The pages that App, MainActivity and the navigation service create.
         /// </summary>
         private static readonly string[] listedPages =
         {
