@@ -40,9 +40,7 @@ namespace Infrastructure.Common.Services
         {
             var pathSegments = path.Split('/').ToList();
             string folderName = string.Empty;
-            string fileName = string.Empty;
-
-            fileName = pathSegments.LastOrDefault();
+            string fileName = pathSegments.LastOrDefault();
             pathSegments.RemoveAt(pathSegments.Count - 1);
             foreach (string item in pathSegments)
             {
@@ -57,9 +55,7 @@ namespace Infrastructure.Common.Services
         {
             // The file name is whatever follows the last '/', including any query string.
             var pathSegments = url.Split('/').ToList();
-            string fileName = string.Empty;
-
-            fileName = pathSegments.LastOrDefault();
+            string fileName = pathSegments.LastOrDefault();
 
             byte[] bytes = await httpClientService.GetByteArrayAsync(url);
             fileService.SaveFileTemporal(bytes, fileName);

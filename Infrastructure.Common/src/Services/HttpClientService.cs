@@ -25,11 +25,9 @@ namespace Infrastructure.Common.Services
                 // The security key goes out in the X-ZUMO-APPLICATION header; bodies are always
                 // sent as UTF-8 "application/json".
                 client.DefaultRequestHeaders.Add("X-ZUMO-APPLICATION", securityKey);
-                var httpResponse = await client.PostAsync(
+                return await client.PostAsync(
                     serviceUrl,
                     new StringContent(requestString, Encoding.UTF8, "application/json"));
-
-                return httpResponse;
             }
         }
 
@@ -59,11 +57,9 @@ namespace Infrastructure.Common.Services
                     }
                 }
 
-                var httpResponse = await client.PostAsync(
+                return await client.PostAsync(
                     serviceUrl,
                     new StringContent(requestString, Encoding.UTF8, "application/json"));
-
-                return httpResponse;
             }
         }
 
@@ -73,11 +69,9 @@ namespace Infrastructure.Common.Services
             {
                 var requestString = JsonConvert.SerializeObject(request);
                 client.DefaultRequestHeaders.Add("X-ZUMO-APPLICATION", securityKey);
-                var httpResponse = await client.PutAsync(
+                return await client.PutAsync(
                     serviceUrl,
                     new StringContent(requestString, Encoding.UTF8, "application/json"));
-
-                return httpResponse;
             }
         }
 
@@ -94,11 +88,9 @@ namespace Infrastructure.Common.Services
                     }
                 }
 
-                var httpResponse = await client.PutAsync(
+                return await client.PutAsync(
                     serviceUrl,
                     new StringContent(requestString, Encoding.UTF8, "application/json"));
-
-                return httpResponse;
             }
         }
 
@@ -107,9 +99,7 @@ namespace Infrastructure.Common.Services
             using (var client = new HttpClient())
             {
                 // new Uri throws for relative or malformed URLs before any request is sent.
-                var httpResponse = await client.GetAsync(new Uri(serviceUrl));
-
-                return httpResponse;
+                return await client.GetAsync(new Uri(serviceUrl));
             }
         }
 
@@ -118,9 +108,7 @@ namespace Infrastructure.Common.Services
             using (var client = new HttpClient())
             {
                 client.DefaultRequestHeaders.Add("X-ZUMO-APPLICATION", securityKey);
-                var httpResponse = await client.GetAsync(new Uri(serviceUrl));
-
-                return httpResponse;
+                return await client.GetAsync(new Uri(serviceUrl));
             }
         }
 
@@ -136,9 +124,7 @@ namespace Infrastructure.Common.Services
                     }
                 }
 
-                var httpResponse = await client.GetAsync(new Uri(serviceUrl));
-
-                return httpResponse;
+                return await client.GetAsync(new Uri(serviceUrl));
             }
         }
 
@@ -149,11 +135,10 @@ namespace Infrastructure.Common.Services
                 var requestString = JsonConvert.SerializeObject(request);
                 // HttpClient.DeleteAsync cannot carry a body, so a DELETE message is built by hand
                 // to attach the JSON content.
-                var httpResponse = new HttpRequestMessage(HttpMethod.Delete, serviceUrl);
-                httpResponse.Content = new StringContent(requestString, Encoding.UTF8, "application/json");
+                var deleteRequest = new HttpRequestMessage(HttpMethod.Delete, serviceUrl);
+                deleteRequest.Content = new StringContent(requestString, Encoding.UTF8, "application/json");
                 client.DefaultRequestHeaders.Add("X-ZUMO-APPLICATION", securityKey);
-                var response = await client.SendAsync(httpResponse);
-                return response;
+                return await client.SendAsync(deleteRequest);
             }
         }
 
@@ -162,8 +147,8 @@ namespace Infrastructure.Common.Services
             using (var client = new HttpClient())
             {
                 var requestString = JsonConvert.SerializeObject(request);
-                var httpResponse = new HttpRequestMessage(HttpMethod.Delete, serviceUrl);
-                httpResponse.Content = new StringContent(requestString, Encoding.UTF8, "application/json");
+                var deleteRequest = new HttpRequestMessage(HttpMethod.Delete, serviceUrl);
+                deleteRequest.Content = new StringContent(requestString, Encoding.UTF8, "application/json");
                 if (headers != null)
                 {
                     foreach (var header in headers)
@@ -172,8 +157,7 @@ namespace Infrastructure.Common.Services
                     }
                 }
 
-                var response = await client.SendAsync(httpResponse);
-                return response;
+                return await client.SendAsync(deleteRequest);
             }
         }
 
@@ -188,9 +172,7 @@ namespace Infrastructure.Common.Services
                         client.DefaultRequestHeaders.Add(header.Key, header.Value);
                     }
                 }
-                var httpResponse = await client.DeleteAsync(serviceUrl);
-
-                return httpResponse;
+                return await client.DeleteAsync(serviceUrl);
             }
         }
 
@@ -199,9 +181,7 @@ namespace Infrastructure.Common.Services
             using (var client = new HttpClient())
             {
                 // Non-success status codes throw here instead of returning a response.
-                byte[] httpResponse = await client.GetByteArrayAsync(serviceUrl);
-
-                return httpResponse;
+                return await client.GetByteArrayAsync(serviceUrl);
             }
         }
 
@@ -215,12 +195,11 @@ namespace Infrastructure.Common.Services
             {
                 try
                 {
-                    var httpResponse = await client.GetStringAsync(serviceUrl);
-                    var result = httpResponse;
+                    var xml = await client.GetStringAsync(serviceUrl);
                     // DTDs are ignored rather than processed, so feeds that declare a DOCTYPE
                     // still parse.
                     var readerSettings = new System.Xml.XmlReaderSettings { DtdProcessing = System.Xml.DtdProcessing.Ignore };
-                    using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(result), readerSettings))
+                    using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(xml), readerSettings))
                     {
                         return (TResponse)new System.Xml.Serialization.XmlSerializer(typeof(TResponse)).Deserialize(reader);
                     }
@@ -239,12 +218,10 @@ namespace Infrastructure.Common.Services
         {
             using (var client = new HttpClient())
             {
-                var track2 = JsonConvert.SerializeObject(track);
-                client.DefaultRequestHeaders.Add("TRACK", track2);
+                var trackJson = JsonConvert.SerializeObject(track);
+                client.DefaultRequestHeaders.Add("TRACK", trackJson);
                 client.DefaultRequestHeaders.Add("X-ZUMO-APPLICATION", securityKey);
-                var httpResponse = await client.GetAsync(new Uri(serviceUrl));
-
-                return httpResponse;
+                return await client.GetAsync(new Uri(serviceUrl));
             }
         }
 
@@ -255,14 +232,12 @@ namespace Infrastructure.Common.Services
                 // The body and the TRACK header are serialized separately, so they may hold
                 // different Track values.
                 var requestString = JsonConvert.SerializeObject(request);
-                var track2 = JsonConvert.SerializeObject(track);
-                client.DefaultRequestHeaders.Add("TRACK", track2);
+                var trackJson = JsonConvert.SerializeObject(track);
+                client.DefaultRequestHeaders.Add("TRACK", trackJson);
                 client.DefaultRequestHeaders.Add("X-ZUMO-APPLICATION", securityKey);
-                var httpResponse = await client.PostAsync(
+                return await client.PostAsync(
                     serviceUrl,
                     new StringContent(requestString, Encoding.UTF8, "application/json"));
-
-                return httpResponse;
             }
         }
 
