@@ -138,7 +138,7 @@ namespace Rallatia.Cross.Droid
                 // Everywhere else Back behaves normally.
                 if (!viewModel.IsSelectedNotification && viewModel.IsHome)
                 {
-                    global::Android.App.AlertDialog.Builder builder = new global::Android.App.AlertDialog.Builder(this);
+                    AlertDialog.Builder builder = new AlertDialog.Builder(this);
                     builder.SetTitle(locator.Resources["ApplicationName"]);
                     builder.SetMessage(locator.Resources["ExitApplicationDialogMessage"]);
 

@@ -54,11 +54,11 @@ namespace Rallatia.Cross.Services
 
         public void RemoveReminder(string eventId, Action action = null)
         {
-            var cr = Xamarin.Forms.Forms.Context.ContentResolver;
+            var contentResolver = Xamarin.Forms.Forms.Context.ContentResolver;
             // eventId must parse as a long; otherwise FormatException is thrown before anything is
             // deleted.
-            global::Android.Net.Uri eventUpdate = ContentUris.WithAppendedId(CalendarContract.Events.ContentUri, long.Parse(eventId));
-            cr.Delete(eventUpdate, null, null);
+            global::Android.Net.Uri eventUri = ContentUris.WithAppendedId(CalendarContract.Events.ContentUri, long.Parse(eventId));
+            contentResolver.Delete(eventUri, null, null);
             if (action != null) action();
         }
 
@@ -69,16 +69,16 @@ namespace Rallatia.Cross.Services
         {
             // The fields of date are read as UTC wall-clock values, so date must already be in
             // UTC.
-            Java.Util.Calendar c = Java.Util.Calendar.GetInstance(Java.Util.TimeZone.GetTimeZone("UTC"));
-            c.Set(Java.Util.CalendarField.DayOfMonth, date.Day);
-            c.Set(Java.Util.CalendarField.HourOfDay, date.Hour);
-            c.Set(Java.Util.CalendarField.Minute, date.Minute);
-            c.Set(Java.Util.CalendarField.Second, 0);
-            c.Set(Java.Util.CalendarField.Millisecond, 0);
+            Java.Util.Calendar calendar = Java.Util.Calendar.GetInstance(Java.Util.TimeZone.GetTimeZone("UTC"));
+            calendar.Set(Java.Util.CalendarField.DayOfMonth, date.Day);
+            calendar.Set(Java.Util.CalendarField.HourOfDay, date.Hour);
+            calendar.Set(Java.Util.CalendarField.Minute, date.Minute);
+            calendar.Set(Java.Util.CalendarField.Second, 0);
+            calendar.Set(Java.Util.CalendarField.Millisecond, 0);
             // Java months run from 0 to 11, so December (12) is stored as 11.
-            c.Set(Java.Util.CalendarField.Month, date.Month - 1);
-            c.Set(Java.Util.CalendarField.Year, date.Year);
-            return c.TimeInMillis;
+            calendar.Set(Java.Util.CalendarField.Month, date.Month - 1);
+            calendar.Set(Java.Util.CalendarField.Year, date.Year);
+            return calendar.TimeInMillis;
         }
     }
 }

@@ -56,8 +56,7 @@ namespace Rallatia.Cross.Services
 
         public void ResetViewModel<T>() where T : class
         {
-            T viewmodel = container.Resolve<T>();
-            viewmodel = null;
+            container.Resolve<T>();
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Rallatia.Cross.Services
                     Directory.CreateDirectory(path);
                 }
 
-                string file = (Path.Combine(path, (string)fileName));
+                string file = Path.Combine(path, fileName);
 
                 if (File.Exists(file))
                 {
@@ -78,8 +78,7 @@ namespace Rallatia.Cross.Services
                         {
                             return default(TResponse);
                         }
-                        TResponse response = JsonConvert.DeserializeObject<TResponse>(text);
-                        return response;
+                        return JsonConvert.DeserializeObject<TResponse>(text);
                     }
                     return default(TResponse);
                 });
@@ -110,11 +109,11 @@ namespace Rallatia.Cross.Services
         public void DeleteFolder(string folderName)
         {
             string path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-            string route = Path.Combine(path, folderName);
+            string folderPath = Path.Combine(path, folderName);
 
-            if (Directory.Exists(route))
+            if (Directory.Exists(folderPath))
             {
-                var files = Directory.GetFiles(route);
+                var files = Directory.GetFiles(folderPath);
 
                 foreach (var item in files)
                 {
@@ -123,7 +122,7 @@ namespace Rallatia.Cross.Services
                     File.Delete(item);
                 }
 
-                Directory.Delete(route, false);
+                Directory.Delete(folderPath, false);
             }
 
         }
@@ -209,12 +208,12 @@ namespace Rallatia.Cross.Services
         /// </summary>
         public void SaveFileTemporal(byte[] byteArray, string fileName)
         {
-            var folderPath = System.IO.Path.GetTempPath();
-            var path = System.IO.Path.Combine(folderPath, fileName);
+            var folderPath = Path.GetTempPath();
+            var path = Path.Combine(folderPath, fileName);
 
             if (!Directory.Exists(path) && fileName != "")
             {
-                System.IO.File.WriteAllBytes(path, byteArray);
+                File.WriteAllBytes(path, byteArray);
             }
         }
 
@@ -232,11 +231,9 @@ namespace Rallatia.Cross.Services
                     var path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
                     path = Path.Combine(path, contentFolder);
                     var file = Path.Combine(path, fileName);
-                    byte[] b = null;
                     if (File.Exists(file))
                     {
-                        b = File.ReadAllBytes(file);
-                        return b;
+                        return File.ReadAllBytes(file);
                     }
                     return null;
                 }
@@ -277,16 +274,16 @@ namespace Rallatia.Cross.Services
 
         public void DeleteCache(string fileName, string contentFolder = null)
         {
-            var _path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            var path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             if (!string.IsNullOrEmpty(contentFolder))
             {
-                _path = Path.Combine(_path, contentFolder);
+                path = Path.Combine(path, contentFolder);
             }
 
-            var _file = Path.Combine(_path, fileName);
-            if (File.Exists(_file))
+            var file = Path.Combine(path, fileName);
+            if (File.Exists(file))
             {
-                File.Delete(_file);
+                File.Delete(file);
             }
         }
 
@@ -298,17 +295,17 @@ namespace Rallatia.Cross.Services
         {
             await Task.Run(() =>
             {
-                var _path1 = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);         //Recuperamos el path
-                string _path = _path1;
+                var documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);         //Recuperamos el path
+                string path = documentsPath;
                 if (!string.IsNullOrEmpty(contentFolder))
                 {
-                    _path = Path.Combine(_path1, contentFolder);
+                    path = Path.Combine(documentsPath, contentFolder);
                 }
 
-                if (Directory.Exists(_path))
+                if (Directory.Exists(path))
                 {
-                    string[] _files = Directory.GetFiles(_path);
-                    foreach (var item in _files)
+                    string[] files = Directory.GetFiles(path);
+                    foreach (var item in files)
                     {
                         File.SetAttributes(item, FileAttributes.Normal);
                         File.Delete(item);

@@ -8,21 +8,21 @@ using System;
 namespace Rallatia.Cross.Services
 {
     /// <summary>
-    /// Plays one remote URL at a time. state is true from the start of preparation until Stop or
+    /// Plays one remote URL at a time. isPlaying is true from the start of preparation until Stop or
     /// completion.
     /// </summary>
     public class MediaService : IMediaService
     {
 
-        MediaPlayer mediaPlayer = new global::Android.Media.MediaPlayer();
-        private bool state = false;
+        MediaPlayer mediaPlayer = new MediaPlayer();
+        private bool isPlaying = false;
         private string file = "";
 
-        public async void Play(string Url)
+        public async void Play(string url)
         {
             // A new player is built only for a different URL while nothing is playing. Otherwise
             // the current player is resumed with Start.
-            if (file != Url && state == false)
+            if (file != url && isPlaying == false)
             {
                 // The previous player, finished or stopped, is released with its wake lock.
                 mediaPlayer.Release();
@@ -45,10 +45,10 @@ namespace Rallatia.Cross.Services
 
                 mediaPlayer.Completion += MediaCompleted;
 
-                await mediaPlayer.SetDataSourceAsync(Xamarin.Forms.Forms.Context, global::Android.Net.Uri.Parse(Url));
+                await mediaPlayer.SetDataSourceAsync(Xamarin.Forms.Forms.Context, global::Android.Net.Uri.Parse(url));
                 mediaPlayer.PrepareAsync();
-                this.state = true;
-                this.file = Url;
+                this.isPlaying = true;
+                this.file = url;
 
             }
             else if (mediaPlayer != null)
@@ -61,7 +61,7 @@ namespace Rallatia.Cross.Services
             this.file = "";
             mediaPlayer.Stop();
             mediaPlayer.Completion -= MediaCompleted;
-            this.state = false;
+            this.isPlaying = false;
         }
 
 
@@ -83,7 +83,7 @@ namespace Rallatia.Cross.Services
         {
             try
             {
-                this.state = false;
+                this.isPlaying = false;
                 MainViewModel viewModel = ((Infrastructure.Shared.ViewModelLocator)Xamarin.Forms.Application.Current.Resources["Locator"]).Main;
                 viewModel.SelectedIssue.ChangeStatePodcast("Stop");
             }

@@ -87,9 +87,9 @@ namespace Rallatia.Cross.Services
                     // sends, reach this device.
                     tagAllList.Add(PushHandlerBroadcastReceiver.Tag);
                     //Register the Registration Id obtained with our notification hub
-                    var hubRegistration = await myHub.RegisterNativeAsync(registrationId, tagAllList);
+                    await myHub.RegisterNativeAsync(registrationId, tagAllList);
                 }
-                catch (global::System.Exception e)
+                catch (Exception e)
                 {
                     Log.Error(PushHandlerBroadcastReceiver.Tag, "Hub registration failed: " + e.Message);
                 }

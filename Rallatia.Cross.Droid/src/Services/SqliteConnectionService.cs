@@ -17,15 +17,14 @@ namespace Rallatia.Cross.Services
         {
             var sqliteFilename = "SQLite.db3";
             // We need the path of our application to write the file
-            var documentsPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
-            var path = System.IO.Path.Combine(documentsPath, sqliteFilename);
+            var appDataPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+            var path = System.IO.Path.Combine(appDataPath, sqliteFilename);
             // Create the connection
             var platform = new SQLitePlatformAndroid();
             // false stores DateTime columns as text instead of ticks, and changing it breaks
             // reading existing rows.
             var connectionString = new SQLiteConnectionString(path, false);
-            var connectionWithLock = new SQLiteConnectionWithLock(platform, connectionString);
-            return connectionWithLock;
+            return new SQLiteConnectionWithLock(platform, connectionString);
         }
     }
 }
