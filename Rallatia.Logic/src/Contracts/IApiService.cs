@@ -29,8 +29,7 @@ namespace Rallatia.Logic.Contracts
         Task<GetNotificationsResponse> GetNotifications(string eventId, int count);
         Task<GetNotificationsResponse> GetAnnouncement(string applicationId);
         /// <summary>
-        /// Method names keep the "Lastest" spelling; renaming them changes the contract for every
-        /// implementer.
+        /// The newest count activities of the event version, read from the API with no cache.
         /// </summary>
         Task<GetActivitiesResponse> GetLastestActivities(string eventVersionId,int count);
         Task<GetPeopleResponse> GetPeopleByActivity(string activityId);
@@ -70,8 +69,8 @@ namespace Rallatia.Logic.Contracts
         Task<GetLocationsResponse> GetLocations(string eventVersionId);
         Task<GetItemsResponse> SearchItems(string eventVersionId, string keyword);
         /// <summary>
-        /// Must run before any other call; the meaning of p1 and p2 is set by the implementation.
+        /// Must run before any other call: sets the event API's base URL and key.
         /// </summary>
-        void InitializeApi(string p1, string p2);
+        void InitializeApi(string url, string apiKey);
     }
 }

@@ -12,7 +12,7 @@ namespace Rallatia.Logic.Contracts
     {
         //Favorites
         Task<List<Favorite>> GetFavorites();
-        Task<int> AddFavorite(Favorite activity);
+        Task<int> AddFavorite(Favorite favorite);
         Task DeleteFavorite(int favoriteId);
         Task UpdateFavoriteReminder(int favoriteId, string reminderId);
 

@@ -190,10 +190,10 @@ namespace Rallatia.Logic.Services
                             // The body is read as a raw string because it is not the activity list
                             // itself. Passing it to GetSerializedResponse<List<Activity>> would
                             // not match the envelope.
-                            var compressJson = await response.Content.ReadAsStringAsync();
-                            var compressModel = this.jsonService.Deserialize<CompressedActivities>(compressJson);
-                            var strAux = this.fileService.Decompress(compressModel.Data);
-                            activities = this.jsonService.Deserialize<List<Activity>>(strAux);
+                            var compressedJson = await response.Content.ReadAsStringAsync();
+                            var compressedActivities = this.jsonService.Deserialize<CompressedActivities>(compressedJson);
+                            var activitiesJson = this.fileService.Decompress(compressedActivities.Data);
+                            activities = this.jsonService.Deserialize<List<Activity>>(activitiesJson);
                         }
                         else
                         {
@@ -220,8 +220,7 @@ namespace Rallatia.Logic.Services
                     }
                     else
                     {
-                        var act = await this.GetCache<GetActivitiesResponse>(fileName);
-                        return act;
+                        return await this.GetCache<GetActivitiesResponse>(fileName);
                     }
                 }
                 else
@@ -230,12 +229,11 @@ namespace Rallatia.Logic.Services
                     // file returns 408; an expired file is not used.
                     if (await fileService.ExistRecentCache(fileName, this.cacheTime, "Cache"))
                     {
-                        var act = await this.GetCache<GetActivitiesResponse>(fileName);
-                        return act;
+                        return await this.GetCache<GetActivitiesResponse>(fileName);
                     }
                     else
                     {
-                        return new GetActivitiesResponse() { HttpResponse = new HttpResponseMessage() { StatusCode = System.Net.HttpStatusCode.RequestTimeout } };
+                        return new GetActivitiesResponse() { HttpResponse = new HttpResponseMessage() { StatusCode = HttpStatusCode.RequestTimeout } };
                     }
                 }
             }
@@ -254,8 +252,7 @@ namespace Rallatia.Logic.Services
         /// </summary>
         public async Task<GetPeopleResponse> GetPeopleByActivity(string activityId)
         {
-            var fileName = "GetPeopleByActivity_{0}";
-            fileName = string.Format(fileName, activityId);
+            var fileName = $"GetPeopleByActivity_{activityId}";
 
             try
             {
@@ -271,8 +268,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Person>>(response);
-                        var people = serializedResponse;
+                        var people = await this.jsonService.GetSerializedResponse<List<Person>>(response);
                         var r = new GetPeopleResponse() { People = people };
                         r.HttpResponse = response;
 
@@ -310,8 +306,7 @@ namespace Rallatia.Logic.Services
         public async Task<GetSponsorsResponse> GetSponsorsActivity(string activityId)
         {
             // The cache key is per activity, e.g. activity "7" gives "GetSponsorsActivity_7".
-            var fileName = "GetSponsorsActivity_{0}";
-            fileName = string.Format(fileName, activityId);
+            var fileName = $"GetSponsorsActivity_{activityId}";
 
             try
             {
@@ -327,8 +322,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Sponsor>>(response);
-                        var sponsors = serializedResponse;
+                        var sponsors = await this.jsonService.GetSerializedResponse<List<Sponsor>>(response);
                         var r = new GetSponsorsResponse() { Sponsors = sponsors };
                         r.HttpResponse = response;
 
@@ -367,8 +361,7 @@ namespace Rallatia.Logic.Services
 
         public async Task<GetCategoriesResponse> GetCategories(string eventId)
         {
-            var fileName = "GetCategories_{0}";
-            fileName = string.Format(fileName, eventId);
+            var fileName = $"GetCategories_{eventId}";
 
             try
             {
@@ -384,8 +377,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Category>>(response);
-                        var categories = serializedResponse;
+                        var categories = await this.jsonService.GetSerializedResponse<List<Category>>(response);
                         var r = new GetCategoriesResponse() { Categories = categories };
                         r.HttpResponse = response;
 
@@ -439,8 +431,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Sponsor>>(response);
-                        var sponsors = serializedResponse;
+                        var sponsors = await this.jsonService.GetSerializedResponse<List<Sponsor>>(response);
                         var r = new GetSponsorsResponse() { Sponsors = sponsors };
                         r.HttpResponse = response;
 
@@ -492,8 +483,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<Application>(response);
-                        var app = serializedResponse;
+                        var app = await this.jsonService.GetSerializedResponse<Application>(response);
 
                         return new GetApplicationResponse() { ApplicationInfo = app, HttpResponse = response };
                     }
@@ -534,20 +524,18 @@ namespace Rallatia.Logic.Services
                     // cannot be swapped.
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<Application>(response);
-                        var app = serializedResponse;
+                        var app = await this.jsonService.GetSerializedResponse<Application>(response);
 
                         //Lectura obligatoria de datos del API
-                        var response2 = await this.httpClientService.GetAsync(this.adminApiServiceKey, this.adminApiServiceUrl + string.Format(
-                                                this.settingsService.GetSetting("GetApplicationApiEndPoint"), serializedResponse.ApplicationApiId));
+                        var apiResponse = await this.httpClientService.GetAsync(this.adminApiServiceKey, this.adminApiServiceUrl + string.Format(
+                                                this.settingsService.GetSetting("GetApplicationApiEndPoint"), app.ApplicationApiId));
 
                         // Both requests must succeed before anything is saved. A failure in either
                         // one is reported as 403 (Forbidden), and the real server status is not
                         // passed on.
-                        if (response2.IsSuccessStatusCode)
+                        if (apiResponse.IsSuccessStatusCode)
                         {
-                            var serializedResponse2 = await this.jsonService.GetSerializedResponse<ApplicationApi>(response2);
-                            var api = serializedResponse2;
+                            var api = await this.jsonService.GetSerializedResponse<ApplicationApi>(apiResponse);
 
                             var responseApplication = new GetApplicationResponse() { ApplicationInfo = app, ApplicationApiInfo = api };
                             // The stored HttpResponse is the first request's reply. The second
@@ -605,8 +593,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<MenuItem>>(response);
-                        var menuItems = serializedResponse;
+                        var menuItems = await this.jsonService.GetSerializedResponse<List<MenuItem>>(response);
 
                         return new GetMenuItemsResponse() { MenuItems = menuItems, HttpResponse = response };
                     }
@@ -640,8 +627,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<MenuItemType>>(response);
-                        var menuItemTypes = serializedResponse;
+                        var menuItemTypes = await this.jsonService.GetSerializedResponse<List<MenuItemType>>(response);
 
                         return new GetMenuItemTypesResponse() { MenuItemTypes = menuItemTypes, HttpResponse = response };
                     }
@@ -675,8 +661,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Type>>(response);
-                        var commentTypes = serializedResponse;
+                        var commentTypes = await this.jsonService.GetSerializedResponse<List<Type>>(response);
 
                         return new GetCommentTypesResponse() { CommentTypes = commentTypes, HttpResponse = response };
                     }
@@ -728,8 +713,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Person>>(response);
-                        var people = serializedResponse;
+                        var people = await this.jsonService.GetSerializedResponse<List<Person>>(response);
                         var r = new GetPeopleResponse() { People = people };
                         r.HttpResponse = response;
 
@@ -770,13 +754,7 @@ namespace Rallatia.Logic.Services
         /// </summary>
         private async Task<T> GetCache<T>(string fileName)
         {
-            var cache = await this.fileService.LoadAsync<T>(fileName, "Cache");
-            if (cache == null)
-            {
-                return default(T);
-            }
-
-            return cache;
+            return await this.fileService.LoadAsync<T>(fileName, "Cache");
         }
 
         /// <summary>
@@ -808,8 +786,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Issue>>(response);
-                        var issues = serializedResponse;
+                        var issues = await this.jsonService.GetSerializedResponse<List<Issue>>(response);
                         var r = new GetIssuesResponse() { Issues = issues };
                         r.HttpResponse = response;
 
@@ -866,8 +843,7 @@ namespace Rallatia.Logic.Services
                                 this.settingsService.GetSetting("GetNotificationsEndPoint"), eventId, count));
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Notification>>(response);
-                        var notifications = serializedResponse;
+                        var notifications = await this.jsonService.GetSerializedResponse<List<Notification>>(response);
                         var r = new GetNotificationsResponse() { Notifications = notifications };
                         r.HttpResponse = response;
 
@@ -916,8 +892,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Notification>>(response);
-                        var notifications = serializedResponse;
+                        var notifications = await this.jsonService.GetSerializedResponse<List<Notification>>(response);
 
                         return new GetNotificationsResponse() { Notifications = notifications, HttpResponse = response };
                     }
@@ -951,8 +926,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Activity>>(response);
-                        var activities = serializedResponse;
+                        var activities = await this.jsonService.GetSerializedResponse<List<Activity>>(response);
 
                         return new GetActivitiesResponse() { Activities = activities, HttpResponse = response };
                     }
@@ -991,8 +965,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Issue>>(response);
-                        var issues = serializedResponse;
+                        var issues = await this.jsonService.GetSerializedResponse<List<Issue>>(response);
                         var r = new GetIssuesResponse() { Issues = issues };
                         r.HttpResponse = response;
 
@@ -1057,8 +1030,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Item>>(response);
-                        var items = serializedResponse;
+                        var items = await this.jsonService.GetSerializedResponse<List<Item>>(response);
                         var r = new GetItemsResponse() { Items = items };
                         r.HttpResponse = response;
 
@@ -1107,8 +1079,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Type>>(response);
-                        var itemTypes = serializedResponse;
+                        var itemTypes = await this.jsonService.GetSerializedResponse<List<Type>>(response);
 
                         return new GetItemTypesResponse() { ItemTypes = itemTypes, HttpResponse = response };
                     }
@@ -1134,7 +1105,7 @@ namespace Rallatia.Logic.Services
         /// </summary>
         public async Task<GetRssResponse> GetFeedRSS(string feedRssUrl)
         {
-            string fileName = $"GetFeedRSS";
+            string fileName = "GetFeedRSS";
             if (CrossConnectivity.Current.IsConnected)
             {
                 var response = await this.httpClientService.GetRSSAsync<GetRssResponse>(feedRssUrl);
@@ -1170,7 +1141,7 @@ namespace Rallatia.Logic.Services
                 {
                     // The endpoint setting is passed through string.Format with no arguments, so
                     // braces in it must be escaped.
-                    var r = await this.httpClientService.PostAsync<Track>(this.apiServiceKey, this.apiServiceUrl +
+                    await this.httpClientService.PostAsync<Track>(this.apiServiceKey, this.apiServiceUrl +
                     string.Format(this.settingsService.GetSetting("ReportConnectedUserEndPoint")), userTrack);
                 }
             }
@@ -1314,8 +1285,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Comment>>(response);
-                        var comments = serializedResponse;
+                        var comments = await this.jsonService.GetSerializedResponse<List<Comment>>(response);
 
                         return new GetCommentsResponse() { Comments = comments, HttpResponse = response };
                     }
@@ -1350,8 +1320,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Comment>>(response);
-                        var comments = serializedResponse;
+                        var comments = await this.jsonService.GetSerializedResponse<List<Comment>>(response);
 
                         return new GetCommentsResponse() { Comments = comments, HttpResponse = response };
                     }
@@ -1385,8 +1354,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Comment>>(response);
-                        var comments = serializedResponse;
+                        var comments = await this.jsonService.GetSerializedResponse<List<Comment>>(response);
 
                         return new GetCommentsResponse() { Comments = comments, HttpResponse = response };
                     }
@@ -1439,8 +1407,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Issue>>(response);
-                        var issues = serializedResponse;
+                        var issues = await this.jsonService.GetSerializedResponse<List<Issue>>(response);
                         var r = new GetIssuesResponse() { Issues = issues };
                         r.HttpResponse = response;
 
@@ -1497,8 +1464,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Sponsor>>(response);
-                        var sponsors = serializedResponse;
+                        var sponsors = await this.jsonService.GetSerializedResponse<List<Sponsor>>(response);
                         var r = new GetSponsorsResponse() { Sponsors = sponsors };
                         r.HttpResponse = response;
 
@@ -1558,8 +1524,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Person>>(response);
-                        var people = serializedResponse;
+                        var people = await this.jsonService.GetSerializedResponse<List<Person>>(response);
                         var r = new GetPeopleResponse() { People = people };
                         r.HttpResponse = response;
 
@@ -1610,8 +1575,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Activity>>(response);
-                        var activities = serializedResponse;
+                        var activities = await this.jsonService.GetSerializedResponse<List<Activity>>(response);
                         var r = new GetActivitiesResponse() { Activities = activities };
                         r.HttpResponse = response;
 
@@ -1662,8 +1626,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Notification>>(response);
-                        var notifications = serializedResponse;
+                        var notifications = await this.jsonService.GetSerializedResponse<List<Notification>>(response);
                         var r = new GetNotificationsResponse() { Notifications = notifications };
                         r.HttpResponse = response;
 
@@ -1728,8 +1691,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Item>>(response);
-                        var items = serializedResponse;
+                        var items = await this.jsonService.GetSerializedResponse<List<Item>>(response);
                         var r = new GetItemsResponse() { Items = items };
                         r.HttpResponse = response;
 
@@ -1774,8 +1736,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Location>>(response);
-                        var locations = serializedResponse;
+                        var locations = await this.jsonService.GetSerializedResponse<List<Location>>(response);
                         var r = new GetLocationsResponse() { Locations = locations };
                         r.HttpResponse = response;
 
@@ -1817,8 +1778,7 @@ namespace Rallatia.Logic.Services
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var serializedResponse = await this.jsonService.GetSerializedResponse<List<Item>>(response);
-                        var items = serializedResponse;
+                        var items = await this.jsonService.GetSerializedResponse<List<Item>>(response);
 
                         return new GetItemsResponse() { Items = items, HttpResponse = response };
                     }
@@ -1851,7 +1811,7 @@ namespace Rallatia.Logic.Services
                     // Unlike the API calls, the first argument is analyticsUrl and the second is
                     // the filled tracking template. Template order is {0} analytics id, {1} client
                     // id, {2} application name, {3} page title, {4} event id.
-                    var r = await this.httpClientService.PostAsync<string>(this.analyticsUrl,
+                    await this.httpClientService.PostAsync<string>(this.analyticsUrl,
                         string.Format(this.settingsService.GetSetting("ScreenViewTracking"),
                                         this.settingsService.GetSetting("AnalyticsId"), cid, this.settingsService.GetSetting("ApplicationName"), pageTitle, eventId),
                                         null, true);
@@ -1869,7 +1829,7 @@ namespace Rallatia.Logic.Services
                 if (CrossConnectivity.Current.IsConnected)
                 {
                     // Template order is {0} analytics id, {1} client id, {2} category, {3} action.
-                    var r = await this.httpClientService.PostAsync<string>(this.analyticsUrl,
+                    await this.httpClientService.PostAsync<string>(this.analyticsUrl,
                         string.Format(this.settingsService.GetSetting("EventTracking"),
                                         this.settingsService.GetSetting("AnalyticsId"), cid, category, action),
                                         null, true);
@@ -1892,7 +1852,7 @@ namespace Rallatia.Logic.Services
                 {
                     // isFatal is formatted with bool.ToString, giving "True" or "False" in the
                     // template.
-                    var r = await this.httpClientService.PostAsync<string>(this.analyticsUrl,
+                    await this.httpClientService.PostAsync<string>(this.analyticsUrl,
                     string.Format(this.settingsService.GetSetting("ExceptionTracking"),
                                     this.settingsService.GetSetting("AnalyticsId"), cid, description, isFatal),
                                     null, true);

@@ -24,7 +24,7 @@ namespace Rallatia.Logic.Services
 
         #endregion
 
-        #region Construtor
+        #region Constructor
 
         public LocalDataService()
         {
@@ -56,24 +56,23 @@ namespace Rallatia.Logic.Services
 
         public async Task<List<Favorite>> GetFavorites()
         {
-            var result = await database.Table<Favorite>().ToListAsync();
-            return result;
+            return await database.Table<Favorite>().ToListAsync();
         }
 
-        public async Task<int> AddFavorite(Favorite activity)
+        public async Task<int> AddFavorite(Favorite favorite)
         {
             // A favourite is unique by activity and start date; an existing match is deleted and
             // the new row inserted, so the returned Id is a fresh one, not the old row's.
-            var exists = await database.Table<Favorite>().Where(p => p.ActivityId == activity.ActivityId && p.StartDate == activity.StartDate).FirstOrDefaultAsync();
-            if (exists != null)
+            var existing = await database.Table<Favorite>().Where(p => p.ActivityId == favorite.ActivityId && p.StartDate == favorite.StartDate).FirstOrDefaultAsync();
+            if (existing != null)
             {
-                await database.DeleteAsync<Favorite>(exists.Id);
+                await database.DeleteAsync<Favorite>(existing.Id);
             }
 
-            await database.InsertAsync(activity);
-            // InsertAsync writes the generated key back into activity, so Id is only meaningful
+            await database.InsertAsync(favorite);
+            // InsertAsync writes the generated key back into favorite, so Id is only meaningful
             // after the insert.
-            return activity.Id;
+            return favorite.Id;
         }
 
         public async Task AddReminder(Reminder reminder)
@@ -83,9 +82,9 @@ namespace Rallatia.Logic.Services
 
         public async Task DeleteFavorite(int favoriteId)
         {
-            var exists = await database.Table<Favorite>().Where(p => p.Id == favoriteId).FirstOrDefaultAsync();
+            var existing = await database.Table<Favorite>().Where(p => p.Id == favoriteId).FirstOrDefaultAsync();
 
-            if (exists != null)
+            if (existing != null)
             {
                 await database.DeleteAsync<Favorite>(favoriteId);
             }
@@ -95,32 +94,31 @@ namespace Rallatia.Logic.Services
         {
             // Only the first reminder matching source and kind is removed; any further duplicates
             // stay.
-            var exists = await database.Table<Reminder>().Where(p => p.SourceId == sourceId && p.Type == type).FirstOrDefaultAsync();
+            var existing = await database.Table<Reminder>().Where(p => p.SourceId == sourceId && p.Type == type).FirstOrDefaultAsync();
 
-            if (exists != null)
+            if (existing != null)
             {
-                await database.DeleteAsync<Reminder>(exists.Id);
+                await database.DeleteAsync<Reminder>(existing.Id);
             }
         }
 
         public async Task UpdateFavoriteReminder(int favoriteId, string reminderId)
         {
-            var exists = await database.Table<Favorite>().Where(p => p.Id == favoriteId).FirstOrDefaultAsync();
-            if (exists != null)
+            var existing = await database.Table<Favorite>().Where(p => p.Id == favoriteId).FirstOrDefaultAsync();
+            if (existing != null)
             {
-                exists.ReminderId = reminderId;
+                existing.ReminderId = reminderId;
             }
 
 
-            await database.UpdateAsync(exists);
+            await database.UpdateAsync(existing);
         }
 
         public async Task<List<Reminder>> GetReminders(ReminderType type)
         {
             // Compares the enum as int so the query translates to a plain integer comparison in
             // SQL.
-            var list = await database.Table<Reminder>().Where(r => (int)r.Type == (int)type).ToListAsync();
-            return list;
+            return await database.Table<Reminder>().Where(r => (int)r.Type == (int)type).ToListAsync();
         }
 
         #endregion

@@ -1,4 +1,5 @@
 using Infrastructure.Common.Models;
+using System.Collections.Generic;
 
 namespace Rallatia.Logic.Models.Responses
 {
@@ -7,6 +8,6 @@ namespace Rallatia.Logic.Models.Responses
     /// </summary>
     public class GetCommentsResponse : ResponseBase
     {
-        public System.Collections.Generic.List<Comment> Comments { get; set; }
+        public List<Comment> Comments { get; set; }
     }
 }

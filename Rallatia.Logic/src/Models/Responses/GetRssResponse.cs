@@ -6,17 +6,17 @@ namespace Rallatia.Logic.Models.Responses
     /// <summary>
     /// XML model for an RSS document; unlike the others it has no ResponseBase.
     /// </summary>
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
-    [System.Xml.Serialization.XmlRootAttribute("rss")]
+    [XmlType(AnonymousType = true)]
+    [XmlRoot("rss")]
     public class GetRssResponse
     {
-        [System.Xml.Serialization.XmlElementAttribute("channel")]
+        [XmlElement("channel")]
         public FeedRss Channel { get; set; }
 
         /// <summary>
         /// Parsed as decimal, so a version attribute like "2.0" must be numeric.
         /// </summary>
-        [System.Xml.Serialization.XmlAttributeAttribute("version")]
+        [XmlAttribute("version")]
         public decimal Version { get; set; }
     }
 }
