@@ -109,7 +109,7 @@ namespace Rallatia.Logic.Helpers
         /// </summary>
         public static ApplicationViewModel Clone(ApplicationViewModel eventInfo)
         {
-            var cloned = new ApplicationViewModel
+            return new ApplicationViewModel
             {
                 AlternateBackgroundColor = string.IsNullOrEmpty(eventInfo.AlternateBackgroundColor) ? "#ffffff" : eventInfo.AlternateBackgroundColor,
                 AlternateFontColor = string.IsNullOrEmpty(eventInfo.AlternateFontColor) ? "#000000" : eventInfo.AlternateFontColor,
@@ -180,8 +180,6 @@ namespace Rallatia.Logic.Helpers
                 ApiServiceKey = eventInfo.ApiServiceKey,
                 ApiServiceUrl = eventInfo.ApiServiceUrl
             };
-
-            return cloned;
         }
 
         /// <summary>
@@ -275,9 +273,6 @@ namespace Rallatia.Logic.Helpers
         /// </summary>
         internal static void SetDays(ObservableCollection<DayViewModel> existingDays, List<Activity> activities, List<Favorite> favorites, ApplicationViewModel eventInfo, bool isGroupingEnabled)
         {
-            var minDate = new DateTime();
-            var maxDate = new DateTime();
-
             existingDays.Clear();
             // A category is taken from the first activity that carries its id. Later activities
             // with the same id but a different colour or name do not change it.
@@ -310,7 +305,7 @@ namespace Rallatia.Logic.Helpers
                 );
             }
 
-            var orderedDays = new List<DayViewModel>();
+            var extraDays = new List<DayViewModel>();
 
             foreach (var day in allDays)
             {
@@ -340,17 +335,17 @@ namespace Rallatia.Logic.Helpers
                         while (activityCloned.Date.Date <= endDate.Date)
                         {
                             // Covered days that no activity starts on are not in allDays. They are
-                            // collected in orderedDays, and each such date is created only once
+                            // collected in extraDays, and each such date is created only once
                             // however many activities cover it.
                             var existingDay = allDays.Where(p => p.Date.Date == activityCloned.Date.Date).FirstOrDefault();
 
                             if (existingDay == null)
                             {
-                                var newExistingDay = orderedDays.Where(p => p.Date.Date == activityCloned.Date.Date).FirstOrDefault();
+                                var extraDay = extraDays.Where(p => p.Date.Date == activityCloned.Date.Date).FirstOrDefault();
 
-                                if (newExistingDay == null)
+                                if (extraDay == null)
                                 {
-                                    newExistingDay = new DayViewModel()
+                                    extraDay = new DayViewModel()
                                     {
                                         Categories = new ObservableCollection<CategoryViewModel>(),
                                         Activities = new ObservableCollection<ActivityViewModel>(),
@@ -359,10 +354,10 @@ namespace Rallatia.Logic.Helpers
                                         Date = activityCloned.Date.Date,
                                         IsGroupingEnabled = isGroupingEnabled
                                     };
-                                    orderedDays.Add(newExistingDay);
+                                    extraDays.Add(extraDay);
                                 }
 
-                                AddActivityToList(newExistingDay.Activities, activityCloned, favorites, eventInfo);
+                                AddActivityToList(extraDay.Activities, activityCloned, favorites, eventInfo);
                             }
 
                             else
@@ -377,18 +372,18 @@ namespace Rallatia.Logic.Helpers
                 }
             }
 
-            // orderedDays holds only dates missing from allDays, but the list is still passed
+            // extraDays holds only dates missing from allDays, but the list is still passed
             // through OrderAndGroup. That puts every day in date order and folds together any
             // entries that share a date.
-            allDays.AddRange(orderedDays);
+            allDays.AddRange(extraDays);
 
             // From here on, the days come from the merged, date-sorted list. Categories are built
             // only after merging, so each day's category list reflects all the activities merged
             // into it.
             var existingDaysOrdered = OrderAndGroup(allDays);
 
-            minDate = DateTime.Now.Date;
-            maxDate = DateTime.Now.AddDays(Convert.ToDouble(eventInfo.DaysToShow));
+            var minDate = DateTime.Now.Date;
+            var maxDate = DateTime.Now.AddDays(Convert.ToDouble(eventInfo.DaysToShow));
 
             // A DaysToShow of zero disables the window, and every day is kept. Otherwise only days
             // from today up to now plus DaysToShow days remain. For example, DaysToShow = 7 keeps
@@ -434,17 +429,15 @@ namespace Rallatia.Logic.Helpers
         /// </summary>
         private static List<DayViewModel> OrderAndGroup(List<DayViewModel> days)
         {
-            var mixedDays = new List<DayViewModel>();
+            var mergedDays = new List<DayViewModel>();
 
             foreach (var item in days.OrderBy(p => p.Date))
             {
-                var day = new DayViewModel();
-
                 // A date that has already been merged is skipped, so each date is output exactly
                 // once.
-                if (mixedDays.Where(x => x.Date == item.Date).Count() == 0)
+                if (mergedDays.Where(x => x.Date == item.Date).Count() == 0)
                 {
-                    day = item;
+                    var day = item;
                     var copyDays = days.OrderBy(p => p.Date).Where(x => x.Date == item.Date);
                     foreach (var copyDay in copyDays)
                     {
@@ -461,11 +454,11 @@ namespace Rallatia.Logic.Helpers
                         }
                     }
 
-                    mixedDays.Add(day);
+                    mergedDays.Add(day);
                 }                
             }
 
-            return mixedDays;
+            return mergedDays;
         }
 
         /// <summary>
@@ -574,28 +567,28 @@ namespace Rallatia.Logic.Helpers
         internal static void SetDays(ObservableCollection<DayViewModel> days, List<Favorite> favorites, ApplicationViewModel eventInfo, bool isGroupingEnabled)
         {
             days.Clear();
-            var categoryIds = favorites.Select(a => a.CategoryName).Distinct().ToList();
-            var _categories = new List<Category>();
+            var categoryNames = favorites.Select(a => a.CategoryName).Distinct().ToList();
+            var categories = new List<Category>();
 
-            foreach (var name in categoryIds)
+            foreach (var name in categoryNames)
             {
-                _categories.Add(favorites
+                categories.Add(favorites
                     .Select(a => new Category { Id = a.CategoryId, Name = a.CategoryName, Color = a.CategoryColor, FontColor = a.CategoryFontColor })
                     .Where(c => c.Name == name).First());
             }
 
             CultureInfo ci = new CultureInfo("es-ES");
 
-            var days30 = favorites
+            var favoriteDates = favorites
                 .Select(a => a.StartDate.Date)
                 .Distinct()
                 .OrderBy(a => a.Date)
                 .ToList();
 
-            var currentDay = DateTime.Now.Date;
-            var daysToShow = DateTime.Now.AddDays(Convert.ToDouble(eventInfo.DaysToShow));
+            var minDate = DateTime.Now.Date;
+            var maxDate = DateTime.Now.AddDays(Convert.ToDouble(eventInfo.DaysToShow));
 
-            foreach (var date in days30)
+            foreach (var date in favoriteDates)
             {
                 var day = new DayViewModel()
                 {
@@ -607,13 +600,13 @@ namespace Rallatia.Logic.Helpers
                     IsGroupingEnabled = isGroupingEnabled
                 };
 
-                var filteredActivitiesByDate = favorites.Where(p => p.StartDate.Date == date).OrderBy(p => p.StartDate).ToList();
-                foreach (var activity in filteredActivitiesByDate)
+                var favoritesForDate = favorites.Where(p => p.StartDate.Date == date).OrderBy(p => p.StartDate).ToList();
+                foreach (var favorite in favoritesForDate)
                 {
-                    AddActivityToList(day.Activities, activity);
+                    AddActivityToList(day.Activities, favorite);
                 }
 
-                var categoriesForDay = _categories.Where(c => filteredActivitiesByDate.Count(a => a.CategoryName == c.Name) > 0).ToList();
+                var categoriesForDay = categories.Where(c => favoritesForDate.Count(a => a.CategoryName == c.Name) > 0).ToList();
                 foreach (var category in categoriesForDay.ToList())
                 {
                     var categoryVm = new CategoryViewModel()
@@ -623,9 +616,9 @@ namespace Rallatia.Logic.Helpers
                         Activities = new ObservableCollection<ActivityViewModel>(),
                         Name = category.Name
                     };
-                    foreach (var activity in favorites.Where(p => p.StartDate.Date == date).Where(p => p.CategoryName == category.Name).OrderBy(p => p.StartDate).ToList())
+                    foreach (var favorite in favorites.Where(p => p.StartDate.Date == date).Where(p => p.CategoryName == category.Name).OrderBy(p => p.StartDate).ToList())
                     {
-                        AddActivityToList(categoryVm.Activities, activity);
+                        AddActivityToList(categoryVm.Activities, favorite);
                     }
                     day.Categories.Add(categoryVm);
                 }
@@ -634,7 +627,7 @@ namespace Rallatia.Logic.Helpers
                 // falls between today and the current time plus DaysToShow days.
                 if (eventInfo.DaysToShow == 0)
                     days.Add(day);
-                else if (day.Date.Date >= currentDay && day.Date.Date <= daysToShow)
+                else if (day.Date.Date >= minDate && day.Date.Date <= maxDate)
                     days.Add(day);
             }
         }
@@ -643,33 +636,33 @@ namespace Rallatia.Logic.Helpers
         /// Rebuilds an activity view model from a favourite's own copied fields. This makes it
         /// possible to show a favourite whose activity is no longer in the downloaded schedule.
         /// </summary>
-        private static void AddActivityToList(ObservableCollection<ActivityViewModel> list, Favorite activity)
+        private static void AddActivityToList(ObservableCollection<ActivityViewModel> list, Favorite favorite)
         {
             list.Add(new ActivityViewModel()
             {
-                Date = activity.StartDate,
-                EndDate = activity.EndDate,
-                Description = activity.Description,
-                Id = activity.Id,
-                ActivityId = activity.ActivityId,
+                Date = favorite.StartDate,
+                EndDate = favorite.EndDate,
+                Description = favorite.Description,
+                Id = favorite.Id,
+                ActivityId = favorite.ActivityId,
                 Category = new CategoryViewModel
                 {
-                    Id = activity.CategoryId,
-                    Name = activity.CategoryName,
-                    Color = activity.CategoryColor,
-                    FontColor = activity.CategoryFontColor
+                    Id = favorite.CategoryId,
+                    Name = favorite.CategoryName,
+                    Color = favorite.CategoryColor,
+                    FontColor = favorite.CategoryFontColor
                 },
-                Keywords = activity.Keywords,
-                Name = activity.Name,
+                Keywords = favorite.Keywords,
+                Name = favorite.Name,
                 IsFavorite = true,
-                Location = activity.Location,
-                Responsible = activity.Responsible,
-                Url = activity.Url,
-                Email = activity.Email,
-                ImageUrl = activity.ImageUrl,
-                Latitude = activity.Latitude,
-                Longitude = activity.Longitude,
-                ReminderId = activity.ReminderId
+                Location = favorite.Location,
+                Responsible = favorite.Responsible,
+                Url = favorite.Url,
+                Email = favorite.Email,
+                ImageUrl = favorite.ImageUrl,
+                Latitude = favorite.Latitude,
+                Longitude = favorite.Longitude,
+                ReminderId = favorite.ReminderId
             });
         }
 
@@ -700,7 +693,7 @@ namespace Rallatia.Logic.Helpers
             menu.Clear();
             foreach (MenuItem item in menuItems.OrderBy(p => p.Order).ToList())
             {
-                var type = types.Where(t => t.Id == item.TypeId).FirstOrDefault().EnumId;
+                var typeEnumId = types.Where(t => t.Id == item.TypeId).FirstOrDefault().EnumId;
 
                 // Overwrites ImageUrl on the source MenuItem with a local path made of the
                 // download folder plus the URL's last segment. The input list is changed as well
@@ -731,7 +724,7 @@ namespace Rallatia.Logic.Helpers
                     AlternateSecondaryFontColor = eventInfo.AlternateSecondaryFontColor,
                     Name = item.Name,
                     Order = item.Order,
-                    Type = (MenuItemTypes)type,
+                    Type = (MenuItemTypes)typeEnumId,
                     ShowTopItemsAtHome = item.ShowTopItemsAtHome,
                     ShowMoreButton = item.ShowMoreButton,
                     TopItemsCount = item.TopItemsCount,
@@ -768,7 +761,7 @@ namespace Rallatia.Logic.Helpers
             {
                 foreach (var person in people.OrderBy(p => p.Order).ToList())
                 {
-                    var personViewModel = new PersonViewModel()
+                    peopleCollection.Add(new PersonViewModel()
                     {
                         Biography = person.Biography,
                         RemoteImageUrl = person.RemoteImageUrl,
@@ -792,9 +785,7 @@ namespace Rallatia.Logic.Helpers
                             EventColor = eventInfo.HeaderColor
                         },
                         EventFontColor = eventInfo.FontColor
-                    };
-
-                    peopleCollection.Add(personViewModel);
+                    });
                 }
             }
         }
@@ -815,8 +806,8 @@ namespace Rallatia.Logic.Helpers
                         
                         if (!string.IsNullOrEmpty(issue.PodcastUrl))
                         {
-                            var imageUrlList = issue.PodcastUrl.Split('/').ToList();                            
-                            issue.PodcastUrl = Path.Combine(Path.GetTempPath(), imageUrlList.Last());
+                            var podcastUrlParts = issue.PodcastUrl.Split('/').ToList();                            
+                            issue.PodcastUrl = Path.Combine(Path.GetTempPath(), podcastUrlParts.Last());
                         }
 
                         IssueViewModel issueVM = new IssueViewModel()
@@ -998,12 +989,12 @@ namespace Rallatia.Logic.Helpers
 
             foreach (var item in favorites)
             {
-                var findedActivity = activitiesCollection.Where(a => a.ActivityId == item.ActivityId && a.Date.Date == item.StartDate.Date).FirstOrDefault();
-                if (findedActivity != null)
+                var foundActivity = activitiesCollection.Where(a => a.ActivityId == item.ActivityId && a.Date.Date == item.StartDate.Date).FirstOrDefault();
+                if (foundActivity != null)
                 {
-                    findedActivity.Id = item.Id;
-                    findedActivity.ReminderId = item.ReminderId;
-                    findedActivity.IsFavorite = true;
+                    foundActivity.Id = item.Id;
+                    foundActivity.ReminderId = item.ReminderId;
+                    foundActivity.IsFavorite = true;
                 }
             }
         }
@@ -1177,14 +1168,14 @@ namespace Rallatia.Logic.Helpers
         {
             itemTypesCollection.Clear();
 
-            IEnumerable<string> itemTypesAux = items.Select(i => i.TypeId).Distinct();
-            List<Models.Type> itemTypesGroup = new List<Models.Type>();
-            foreach (string id in itemTypesAux)
+            IEnumerable<string> typeIds = items.Select(i => i.TypeId).Distinct();
+            List<Models.Type> itemTypes = new List<Models.Type>();
+            foreach (string id in typeIds)
             {
-                itemTypesGroup.Add(items.Where(i => i.TypeId == id).Select(i => i.Type).FirstOrDefault());
+                itemTypes.Add(items.Where(i => i.TypeId == id).Select(i => i.Type).FirstOrDefault());
             }
 
-            foreach (Models.Type itemType in itemTypesGroup)
+            foreach (Models.Type itemType in itemTypes)
             {
                 var itemTypeVM = new ItemTypeViewModel
                 {
@@ -1208,7 +1199,7 @@ namespace Rallatia.Logic.Helpers
                         item.ImageUrl = Path.Combine(path, imageUrlList.Last());
                     }
 
-                    var todo = new ItemViewModel
+                    var itemViewModel = new ItemViewModel
                     {
                         Title = item.Title,
                         Description = item.Description,
@@ -1226,18 +1217,18 @@ namespace Rallatia.Logic.Helpers
 
                     // Items with no colour of their own show their detail view in the type's
                     // colours. Otherwise the item's own colour and font colour are used together.
-                    if (string.IsNullOrEmpty(todo.Color))
+                    if (string.IsNullOrEmpty(itemViewModel.Color))
                     {
-                        todo.DetailColor = todo.Type.Color;
-                        todo.DetailFontColor = todo.Type.FontColor;
+                        itemViewModel.DetailColor = itemViewModel.Type.Color;
+                        itemViewModel.DetailFontColor = itemViewModel.Type.FontColor;
                     }
                     else
                     {
-                        todo.DetailColor = todo.Color;
-                        todo.DetailFontColor = todo.FontColor;
+                        itemViewModel.DetailColor = itemViewModel.Color;
+                        itemViewModel.DetailFontColor = itemViewModel.FontColor;
                     }
 
-                    itemTypeVM.Items.Add(todo);
+                    itemTypeVM.Items.Add(itemViewModel);
 
                     // UrlCollection is a comma-separated list of image URLs, each becoming a child
                     // entry linked back to its item. Spaces around the commas are kept as part of
@@ -1246,9 +1237,9 @@ namespace Rallatia.Logic.Helpers
                     {
                         foreach (var image in item.UrlCollection.Split(','))
                         {
-                            todo.Images.Add(new ItemViewModel
+                            itemViewModel.Images.Add(new ItemViewModel
                             {
-                                Parent = todo,
+                                Parent = itemViewModel,
                                 ImageUrl = image
                             });
                         }
@@ -1281,7 +1272,7 @@ namespace Rallatia.Logic.Helpers
 
             foreach (Item item in items)
             {
-                var todo = new ItemViewModel
+                var itemViewModel = new ItemViewModel
                 {
                     Title = item.Title,
                     Description = item.Description,
@@ -1307,30 +1298,30 @@ namespace Rallatia.Logic.Helpers
                     item.ImageUrl.EndsWith(".jpeg") ||
                     item.ImageUrl.EndsWith(".png") ||
                     item.ImageUrl.EndsWith(".gif"))
-                    todo.ImageUrl = item.ImageUrl;
+                    itemViewModel.ImageUrl = item.ImageUrl;
 
                 // An item with no colour of its own needs a non-null Type, whose colours are used
                 // for the detail view.
-                if (string.IsNullOrEmpty(todo.Color))
+                if (string.IsNullOrEmpty(itemViewModel.Color))
                 {
-                    todo.DetailColor = todo.Type.Color;
-                    todo.DetailFontColor = todo.Type.FontColor;
+                    itemViewModel.DetailColor = itemViewModel.Type.Color;
+                    itemViewModel.DetailFontColor = itemViewModel.Type.FontColor;
                 }
                 else
                 {
-                    todo.DetailColor = todo.Color;
-                    todo.DetailFontColor = todo.FontColor;
+                    itemViewModel.DetailColor = itemViewModel.Color;
+                    itemViewModel.DetailFontColor = itemViewModel.FontColor;
                 }
 
-                collection.Add(todo);
+                collection.Add(itemViewModel);
 
                 if (!string.IsNullOrEmpty(item.UrlCollection))
                 {
                     foreach (var image in item.UrlCollection.Split(','))
                     {
-                        todo.Images.Add(new ItemViewModel
+                        itemViewModel.Images.Add(new ItemViewModel
                         {
-                            Parent = todo,
+                            Parent = itemViewModel,
                             ImageUrl = image
                         });
                     }
@@ -1343,13 +1334,13 @@ namespace Rallatia.Logic.Helpers
         /// then anything shaped like an HTML tag, then the ends are trimmed. For example,
         /// "&lt;p&gt;Hi\n&lt;b&gt;all&lt;/b&gt;&lt;/p&gt;" becomes "Hiall".
         /// </summary>
-        internal static void SetFeedRss(ObservableCollection<FeedRssViewModel> collection, FeedRssItem[] feedRssItem, ApplicationViewModel eventInfo, MenuItemViewModel menuItem)
+        internal static void SetFeedRss(ObservableCollection<FeedRssViewModel> collection, FeedRssItem[] feedRssItems, ApplicationViewModel eventInfo, MenuItemViewModel menuItem)
         {
             collection.Clear();
 
-            if (feedRssItem != null)
+            if (feedRssItems != null)
             {
-                foreach (FeedRssItem item in feedRssItem.ToList())
+                foreach (FeedRssItem item in feedRssItems.ToList())
                 {
                     collection.Add(new FeedRssViewModel
                     {
@@ -1431,17 +1422,17 @@ namespace Rallatia.Logic.Helpers
         /// A comment posted by an app user shows that user's display name. Otherwise it shows the
         /// back-office user, or "Administrador" when neither is set.
         /// </summary>
-        private static UserViewModel GetUser(Comment item)
+        private static UserViewModel GetUser(Comment comment)
         {
-            if (item.ApplicationUser == null)
+            if (comment.ApplicationUser == null)
                 return new UserViewModel()
                 {
-                    Name = item.User == null ? "Administrador" : item.User.DisplayName
+                    Name = comment.User == null ? "Administrador" : comment.User.DisplayName
                 };
 
             return new UserViewModel()
             {
-                Name = item.ApplicationUser.DisplayName
+                Name = comment.ApplicationUser.DisplayName
             };
         }
 
@@ -1532,13 +1523,13 @@ namespace Rallatia.Logic.Helpers
         /// Sponsors are ordered by type Order, then their own Order. Every sponsor must have a
         /// Type.
         /// </summary>
-        internal static void SetTopSponsors(ObservableCollection<TopElementViewModel> Collection, List<Sponsor> sponsors, ApplicationViewModel eventInfo, MenuItemViewModel contextMenuItem)
+        internal static void SetTopSponsors(ObservableCollection<TopElementViewModel> collection, List<Sponsor> sponsors, ApplicationViewModel eventInfo, MenuItemViewModel contextMenuItem)
         {
-            Collection.Clear();
+            collection.Clear();
             
             foreach (var sponsor in sponsors.OrderBy(c => c.Type.Order).ThenBy(n => n.Order))
             {
-                Collection.Add(new TopElementViewModel(contextMenuItem)
+                collection.Add(new TopElementViewModel(contextMenuItem)
                 {
                     Color = sponsor.Color,
                     FontColor = sponsor.FontColor,
@@ -1557,15 +1548,15 @@ namespace Rallatia.Logic.Helpers
         /// People are ordered by type Order, then their own Order. Every person needs a Type, both
         /// for this ordering and for the colour fallback.
         /// </summary>
-        internal static void SetTopPeople(ObservableCollection<TopElementViewModel> Collection, List<Person> people, ApplicationViewModel eventInfo, MenuItemViewModel contextMenuItem)
+        internal static void SetTopPeople(ObservableCollection<TopElementViewModel> collection, List<Person> people, ApplicationViewModel eventInfo, MenuItemViewModel contextMenuItem)
         {
-            Collection.Clear();
+            collection.Clear();
 
             if (people != null)
             {
                 foreach (var person in people.OrderBy(c => c.Type.Order).ThenBy(n => n.Order))
                 {
-                    var todo = new TopElementViewModel(contextMenuItem)
+                    var topElement = new TopElementViewModel(contextMenuItem)
                     {
                         ImageUrl = person.ThumbnailImageUrl,
                         Title = person.Name,
@@ -1577,7 +1568,7 @@ namespace Rallatia.Logic.Helpers
                         TypeSection = contextMenuItem.TypeSection
                     };
 
-                    Collection.Add(todo);
+                    collection.Add(topElement);
                 }
             }
         }
@@ -1586,13 +1577,13 @@ namespace Rallatia.Logic.Helpers
         /// A date with year 1 is the unset DateTime default, and is shown as an empty string
         /// instead of 0001/01/01.
         /// </summary>
-        internal static void SetTopActivities(ObservableCollection<TopElementViewModel> Collection, List<Activity> activities, ApplicationViewModel eventInfo, MenuItemViewModel contextMenuItem)
+        internal static void SetTopActivities(ObservableCollection<TopElementViewModel> collection, List<Activity> activities, ApplicationViewModel eventInfo, MenuItemViewModel contextMenuItem)
         {
-            Collection.Clear();
+            collection.Clear();
 
             foreach (var item in activities)
             {
-                Collection.Add(new TopElementViewModel(contextMenuItem)
+                collection.Add(new TopElementViewModel(contextMenuItem)
                 {
                     Title = item.Name,
                     SubTitle = item.Location,
