@@ -171,7 +171,7 @@ namespace Rallatia.Logic.ViewModels
         {
             get
             {
-                return new RelayCommand(this.AddFavorite);
+                return new RelayCommand(this.ToggleFavorite);
             }
         }
 
@@ -179,7 +179,7 @@ namespace Rallatia.Logic.ViewModels
         /// Toggles the favorite state; IsFavorite decides which way, and each branch sets it again
         /// when done.
         /// </summary>
-        public void AddFavorite()
+        public void ToggleFavorite()
         {
 
             if (this.IsFavorite)
@@ -313,10 +313,10 @@ namespace Rallatia.Logic.ViewModels
         /// Matches on ActivityId and this entry's calendar day, not on the local Id; returns null
         /// when no stored favorite has that activity on that day.
         /// </summary>
-        private async Task<Favorite> GetFavorite(string InternalId)
+        private async Task<Favorite> GetFavorite(string activityId)
         {
             var list = await this.localDataService.GetFavorites();
-            return list.Where(f => f.ActivityId == InternalId && f.StartDate.Date == this.Date.Date).FirstOrDefault();
+            return list.Where(f => f.ActivityId == activityId && f.StartDate.Date == this.Date.Date).FirstOrDefault();
         }
 
         /// <summary>
@@ -357,13 +357,13 @@ namespace Rallatia.Logic.ViewModels
             {
                 // In the full schedule the entries are other instances, so they are matched by
                 // Id and reset rather than removed from the list.
-                var dayAll = main.Days.Where(p => p.Date.Date == this.Date.Date).FirstOrDefault();
-                if (dayAll != null)
+                var scheduleDay = main.Days.Where(p => p.Date.Date == this.Date.Date).FirstOrDefault();
+                if (scheduleDay != null)
                 {
-                    var category = dayAll.Categories.Where(p => p.Id == this.Category.Id).FirstOrDefault();
-                    if (dayAll.Activities != null)
+                    var category = scheduleDay.Categories.Where(p => p.Id == this.Category.Id).FirstOrDefault();
+                    if (scheduleDay.Activities != null)
                     {
-                        var activity = dayAll.Activities.Where(p => p.Id == this.Id).FirstOrDefault();
+                        var activity = scheduleDay.Activities.Where(p => p.Id == this.Id).FirstOrDefault();
                         if (activity != null)
                         {
                             activity.Id = 0;
@@ -442,7 +442,7 @@ namespace Rallatia.Logic.ViewModels
 
                 // Day names come from the Spanish culture, so a new favorite day gets names such
                 // as "lunes" regardless of the device language.
-                var activityCulture = new CultureInfo("es-ES");
+                var spanishCulture = new CultureInfo("es-ES");
 
                 if (day == null)
                 {
@@ -451,7 +451,7 @@ namespace Rallatia.Logic.ViewModels
                         Activities = new ObservableCollection<ActivityViewModel>(),
                         Categories = new ObservableCollection<CategoryViewModel>(),
                         Date = this.Date.Date,
-                        Name = activityCulture.DateTimeFormat.DayNames[(int)this.Date.DayOfWeek],
+                        Name = spanishCulture.DateTimeFormat.DayNames[(int)this.Date.DayOfWeek],
                         Number = this.Date.Day.ToString()
                     };
 
@@ -516,7 +516,7 @@ namespace Rallatia.Logic.ViewModels
 
                 // The calendar event id is stored against the new favorite row so that removing
                 // the favorite can later delete the reminder.
-                await this.localDataService.UpdateFavoriteReminder(newId, eventId.ToString());
+                await this.localDataService.UpdateFavoriteReminder(newId, eventId);
             });
 
             this.IsFavorite = true;

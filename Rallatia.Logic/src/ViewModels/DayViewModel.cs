@@ -86,9 +86,9 @@ namespace Rallatia.Logic.ViewModels
         /// The filter belongs to the main view model; the page type text is passed through
         /// unchanged.
         /// </summary>
-        public void ActiveFilter(string typepagetofilter)
+        public void ActiveFilter(string page)
         {
-            this.GetInstance<MainViewModel>().ActiveFilter(typepagetofilter);
+            this.GetInstance<MainViewModel>().ActiveFilter(page);
         }
 
         #endregion

@@ -61,7 +61,7 @@ namespace Rallatia.Logic.ViewModels
             // people from the previous group.
             mainViewModel.FilteredPeople.Clear();
             mainViewModel.SelectedGroup = this;
-            var people = new List<PersonViewModel>();
+            List<PersonViewModel> people;
             // Groups with no Id match people by their Group text. Groups with an Id compare it
             // with p.Type.Id, so every person then needs a non-null Type.
             if (String.IsNullOrEmpty(this.Id))

@@ -695,7 +695,7 @@ namespace Rallatia.Logic.ViewModels
             this.VerifyResponse(applicationResponse, applicationResponse.ApplicationInfo);
 
             var versionResponse = await this.apiService.GetCurrentVersion(applicationResponse.ApplicationInfo.Id);
-            this.VerifyResponse(versionResponse, versionResponse == null ? null : versionResponse.Version);
+            this.VerifyResponse(versionResponse, versionResponse?.Version);
 
             var applicationInfo = ViewModelHelper.GetEvent(applicationResponse.ApplicationInfo, adminResponse.ApplicationInfo, api);
             applicationInfo.ApplicationVersionId = versionResponse.Version.Id;
@@ -739,7 +739,7 @@ namespace Rallatia.Logic.ViewModels
                 Type = TrackType.User.ToString(),
                 Platform = this.crossService.Platform,
                 Device = this.platformService.Id,
-                EventId = this.ApplicationInfo == null ? null : this.ApplicationInfo.Id
+                EventId = this.ApplicationInfo?.Id
             });
         }
 

@@ -174,8 +174,7 @@ namespace Rallatia.Logic.ViewModels
                         {
                             // Null is treated as false, so only an explicit true shows categories
                             // first.
-                            if (main.SelectedMenuItem.ViewCategoryFirst != null
-                                && (bool)main.SelectedMenuItem.ViewCategoryFirst)
+                            if (main.SelectedMenuItem.ViewCategoryFirst == true)
                             {
                                 // Categories are rebuilt from the freshly loaded people before
                                 // navigating, so the page never shows a previous selection.
@@ -189,8 +188,7 @@ namespace Rallatia.Logic.ViewModels
                         }
                         else
                         {
-                            if (main.SelectedMenuItem.ViewGroupFirst != null
-                                && (bool)main.SelectedMenuItem.ViewGroupFirst)
+                            if (main.SelectedMenuItem.ViewGroupFirst == true)
                             {
                                 // Groups also depend on ApplicationInfo, which must already be
                                 // loaded at this point.

@@ -151,17 +151,17 @@ namespace Rallatia.Logic.ViewModels
         /// Keeps the home-screen copies in step; they are separate instances matched only by Title,
         /// so two notifications sharing a title both change.
         /// </summary>
-        private void ChangeStateTopNotification(bool IsScheduled) 
+        private void ChangeStateTopNotification(bool scheduled) 
         {
             var main = GetInstance<MainViewModel>();
-            foreach (var notification in main.SectionsItems
+            foreach (var section in main.SectionsItems
                                             .Where(x => x.Type == MenuItemTypes.Notifications))
             {
-                foreach (var topElements in notification.TopElements)
+                foreach (var topElement in section.TopElements)
                 {
-                    if (topElements.Title == this.Title)
+                    if (topElement.Title == this.Title)
                     {
-                        topElements.IsScheduled = IsScheduled;
+                        topElement.IsScheduled = scheduled;
                     }
                 }
             }
@@ -205,7 +205,6 @@ namespace Rallatia.Logic.ViewModels
 
         private void OpenLink()
         {
-            var main = GetInstance<MainViewModel>();
             // Only the empty string is skipped; a null Url is still handed to OpenLink.
             if (Url != "")
             {
@@ -215,10 +214,10 @@ namespace Rallatia.Logic.ViewModels
 
         public ICommand DontShowCommand
         {
-            get { return new RelayCommand(DontShowShow); }
+            get { return new RelayCommand(DontShow); }
         }
 
-        private void DontShowShow()
+        private void DontShow()
         {
             // Only one id is stored, so dismissing a second announcement makes the first one
             // eligible to show again.

@@ -272,21 +272,21 @@ namespace Rallatia.Logic.ViewModels
                     // The issues list is reloaded before the lookup, so the Title match runs
                     // against fresh data for ResourceTypeId.
                     await main.LoadIssues(ResourceTypeId, ContextMenuItem);
-                    var Publication = main.Issues.Where(x => x.Title == Title).FirstOrDefault();
+                    var issue = main.Issues.Where(x => x.Title == Title).FirstOrDefault();
                     // When no loaded issue has this Title, the no-issues dialog is shown.
-                    if (Publication != null)
+                    if (issue != null)
                     {
                         main.SelectedMenuItem = null;
-                        main.SelectedIssue = Publication;
-                        if (Publication.ChildrenIssues != null && Publication.ChildrenIssues.Count > 0)
+                        main.SelectedIssue = issue;
+                        if (issue.ChildrenIssues != null && issue.ChildrenIssues.Count > 0)
                         {
-                            main.SelectedParentIssue = Publication;
-                            main.ChildrenIssues = Publication.ChildrenIssues;
+                            main.SelectedParentIssue = issue;
+                            main.ChildrenIssues = issue.ChildrenIssues;
                             await navigationService.Navigate("IssueChildrenPage");
                         }
                         else
                         {
-                            main.SelectedIssue = Publication;
+                            main.SelectedIssue = issue;
                             await navigationService.Navigate("IssueDetailPage");
                         }
                     }
@@ -322,8 +322,8 @@ namespace Rallatia.Logic.ViewModels
                 case MenuItemTypes.Notifications:
                     // No navigation happens here; setting the flag is what brings the notification
                     // up.
-                    var item = main.Notifications.Where(x => x.Title == Title).FirstOrDefault();
-                    main.SelectedNotification = item;
+                    var notification = main.Notifications.Where(x => x.Title == Title).FirstOrDefault();
+                    main.SelectedNotification = notification;
                     main.IsSelectedNotification = true;
                     break;
                 case MenuItemTypes.Sponsors:
