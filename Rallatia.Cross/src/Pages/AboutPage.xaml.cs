@@ -18,7 +18,7 @@ namespace Rallatia.Cross.Pages
 
         protected override void OnAppearing()
         {
-            var main = ((MainViewModel)this.BindingContext);
+            var main = (MainViewModel)this.BindingContext;
             
             this.CheckToolbarItems();
 
@@ -49,27 +49,27 @@ namespace Rallatia.Cross.Pages
         /// </summary>
         private async void ShowMap(object sender, EventArgs e)
         {
-            var main = ((MainViewModel)this.BindingContext);
-            var activity = main.ApplicationInfo;
-            activity.ShowMapCommand.Execute(null);
+            var main = (MainViewModel)this.BindingContext;
+            var applicationInfo = main.ApplicationInfo;
+            applicationInfo.ShowMapCommand.Execute(null);
             await this.frmMap.TranslateTo(0, 200, 1, Easing.Linear);
             await this.grdMap.FadeTo(1, 200);
             await this.frmMap.TranslateTo(0, 0, 200, Easing.Linear);
             // Both coordinates must be non-empty. They are parsed with the invariant culture, so a
             // dot is the decimal separator on any device locale.
-            if (!string.IsNullOrEmpty(activity.Latitude) && !string.IsNullOrEmpty(activity.Longitude))
+            if (!string.IsNullOrEmpty(applicationInfo.Latitude) && !string.IsNullOrEmpty(applicationInfo.Longitude))
             {
-                var latitude = double.Parse(activity.Latitude, System.Globalization.CultureInfo.InvariantCulture);
-                var longitude = double.Parse(activity.Longitude, System.Globalization.CultureInfo.InvariantCulture);
+                var latitude = double.Parse(applicationInfo.Latitude, CultureInfo.InvariantCulture);
+                var longitude = double.Parse(applicationInfo.Longitude, CultureInfo.InvariantCulture);
                 // Each zoom step halves the span. For example, MapZoom 10 gives 360 / 1024 ≈ 0.35
                 // degrees, used for both latitude and longitude.
-                var degreeRadius = 360 / Math.Pow(2, activity.MapZoom);
+                var degreeRadius = 360 / Math.Pow(2, applicationInfo.MapZoom);
 
-                this.map.MoveToRegion(new MapSpan(new Position(double.Parse(activity.Latitude, System.Globalization.CultureInfo.InvariantCulture), double.Parse(activity.Longitude, System.Globalization.CultureInfo.InvariantCulture)), degreeRadius, degreeRadius));
+                this.map.MoveToRegion(new MapSpan(new Position(latitude, longitude), degreeRadius, degreeRadius));
                 this.map.Pins.Add(new Pin()
                 {
-                    Address = activity.Address,
-                    Label = activity.Name,
+                    Address = applicationInfo.Address,
+                    Label = applicationInfo.Name,
                     Position = new Position(latitude, longitude),
                 });
             }
@@ -77,11 +77,11 @@ namespace Rallatia.Cross.Pages
 
         private async void HideMap(object sender, EventArgs e)
         {
-            var main = ((MainViewModel)this.BindingContext);
-            var activity = main.ApplicationInfo;
+            var main = (MainViewModel)this.BindingContext;
+            var applicationInfo = main.ApplicationInfo;
             await this.frmMap.TranslateTo(0, 200, 200, Easing.Linear);
             await this.grdMap.FadeTo(0, 150);
-            activity.HideMapCommand.Execute(null);
+            applicationInfo.HideMapCommand.Execute(null);
         }
 
         /// <summary>

@@ -86,7 +86,7 @@ namespace Rallatia.Cross.Pages
 
         private async void HideMap(object sender, EventArgs e)
         {
-            var main = ((MainViewModel)this.BindingContext);
+            var main = (MainViewModel)this.BindingContext;
             await this.frmMap.TranslateTo(0, 200, 200, Easing.Linear);
             await this.grdMap.FadeTo(0, 150);
             // Visibility is cleared only after both animations complete, so the overlay stays

@@ -18,11 +18,11 @@ namespace Rallatia.Cross.Pages
             base.OnAppearing();
             // The view model comes from the Locator, but OnDisappearing clears IsHome through
             // BindingContext. Both must be the same MainViewModel.
-            var Locator = (ViewModelLocator)Application.Current.Resources["Locator"];
+            var locator = (ViewModelLocator)Application.Current.Resources["Locator"];
 
-            Locator.CrossService.SetHeaderColor(string.Empty);
+            locator.CrossService.SetHeaderColor(string.Empty);
 
-            var main = Locator.Main;
+            var main = locator.Main;
             // IsHome is set only for the AlternateHome style, though leaving the page always
             // clears it.
             if (main.ApplicationInfo.HomeStyle == HomeStyles.AlternateHomeBasic)

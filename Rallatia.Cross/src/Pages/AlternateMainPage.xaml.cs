@@ -90,13 +90,13 @@ namespace Rallatia.Cross.Pages
         {
             base.OnAppearing();
             this.CheckToolbarItems();
-            var Locator = (ViewModelLocator)Application.Current.Resources["Locator"];
-            var main = Locator.Main;
+            var locator = (ViewModelLocator)Application.Current.Resources["Locator"];
+            var main = locator.Main;
 
             // The handler is subscribed before FillSections runs, so TopItemAdded raised while
             // filling is caught. OnDisappearing removes it again.
             main.PropertyChanged += this.main_PropertyChanged;
-            Locator.CrossService.SetHeaderColor(string.Empty);
+            locator.CrossService.SetHeaderColor(string.Empty);
             // IsHome is set only for the two dynamic-content styles.
             if (main.ApplicationInfo.HomeStyle == HomeStyles.MasterDetailWithEditorial || main.ApplicationInfo.HomeStyle == HomeStyles.AlternateMasterDetailWithEditorial)
             {
@@ -123,7 +123,7 @@ namespace Rallatia.Cross.Pages
 
         private async void CloseNotification(object sender, EventArgs e)
         {
-            var main = ((MainViewModel)this.BindingContext);
+            var main = (MainViewModel)this.BindingContext;
             await this.frmPopup.TranslateTo(0, 200, 200, Easing.Linear);
             await this.grdPopup.FadeTo(0, 150);
             // The popup slides out and fades before CloseCommand runs, so its content stays bound
@@ -131,9 +131,9 @@ namespace Rallatia.Cross.Pages
             main.SelectedNotification.CloseCommand.Execute(null);
         }
 
-        private async void PopupStreaming(object sender, EventArgs e)
+        private async void CloseStreaming(object sender, EventArgs e)
         {
-            var main = ((MainViewModel)this.BindingContext);
+            var main = (MainViewModel)this.BindingContext;
             await this.frmPopupStreaming.TranslateTo(0, 200, 200, Easing.Linear);
             await this.grdPopupStreaming.FadeTo(0, 150);
             // The streaming popup is animated out first, then StreamingClose is called.

@@ -38,10 +38,10 @@ namespace Rallatia.Cross.Services
 
         public async Task Navigate(string viewName)
         {
-            var viewModel = ((ViewModelLocator)Application.Current.Resources["Locator"]);
+            var locator = (ViewModelLocator)Application.Current.Resources["Locator"];
             // Any navigation clears the notification selection flag first, even when viewName
             // matches no page.
-            viewModel.Main.IsSelectedNotification = false;
+            locator.Main.IsSelectedNotification = false;
 
             // The header colour is set before the page is built and pushed, so the new page shows
             // with the right bar colours. This runs even for names with no case below.
@@ -58,7 +58,7 @@ namespace Rallatia.Cross.Services
                     
                     // This label is what pages pushed on top of this one show on their back
                     // button.
-                    NavigationPage.SetBackButtonTitle(supportPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(supportPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(supportPage);
 
                     break;
@@ -66,7 +66,7 @@ namespace Rallatia.Cross.Services
                     var itemDetailPage = new ItemDetailPage(); 
 
 
-                    NavigationPage.SetBackButtonTitle(itemDetailPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(itemDetailPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(itemDetailPage);
                     break;
 
@@ -75,7 +75,7 @@ namespace Rallatia.Cross.Services
                 case "AboutPage":
                     var aboutPage = new AboutPage();
                     
-                    NavigationPage.SetBackButtonTitle(aboutPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(aboutPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(aboutPage);
                     break;
 
@@ -84,7 +84,7 @@ namespace Rallatia.Cross.Services
                 case "ContactPage":
                     var contactPage = new ContactPage();
                     
-                    NavigationPage.SetBackButtonTitle(contactPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(contactPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(contactPage);
                     break;
 
@@ -93,7 +93,7 @@ namespace Rallatia.Cross.Services
                 case "PoliciesPage":
                     var policiesPage = new PoliciesPage();
                     
-                    NavigationPage.SetBackButtonTitle(policiesPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(policiesPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(policiesPage);
                     break;
 
@@ -103,14 +103,14 @@ namespace Rallatia.Cross.Services
                     // opens the other days page.
                     var schedulePage = new DaysPageiOS();
                     
-                    NavigationPage.SetBackButtonTitle(schedulePage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(schedulePage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(schedulePage);
                     break;
                 case "FavoritesPage":
                     // "FavoritesPage" always opens the iOS variant, whatever the platform.
                     var favoritesPage = new FavoritesPageiOS();
                     
-              NavigationPage.SetBackButtonTitle(favoritesPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(favoritesPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(favoritesPage);
                     break;
 
@@ -121,21 +121,21 @@ namespace Rallatia.Cross.Services
                 case "LastestActivitiesPage":
                     var latestActivitiesPage = new LastestActivitiesPage();
                     
-                    NavigationPage.SetBackButtonTitle(latestActivitiesPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(latestActivitiesPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(latestActivitiesPage);
                     break;
 
                 case "ForumPage":
                     var forumPage = new ForumPage();
                     
-              NavigationPage.SetBackButtonTitle(forumPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(forumPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(forumPage);
                     break;
 
                 case "NewCommentPage":
                     var newCommentPage = new NewCommentPage();
                     
-              NavigationPage.SetBackButtonTitle(newCommentPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(newCommentPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(newCommentPage);
                     break;
 
@@ -143,21 +143,21 @@ namespace Rallatia.Cross.Services
                 case "MapPage":
                     var mapPage = new MapPage();
                     
-                    NavigationPage.SetBackButtonTitle(mapPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(mapPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(mapPage);
                     break;
                 case "DaysPage":
                     var daysPage = new DaysPage();
                     
-              NavigationPage.SetBackButtonTitle(daysPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(daysPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(daysPage);
                     break;
                 case "DynamicContentPage":
 
-                    var dynamicPage = new DynamicContentPage();
+                    var dynamicContentPage = new DynamicContentPage();
                     
-              NavigationPage.SetBackButtonTitle(dynamicPage, viewModel.Resources["Back"]);
-              await App.Navigator.PushAsync(dynamicPage);
+              NavigationPage.SetBackButtonTitle(dynamicContentPage, locator.Resources["Back"]);
+              await App.Navigator.PushAsync(dynamicContentPage);
                     break;
 
 
@@ -165,47 +165,47 @@ namespace Rallatia.Cross.Services
                 case "PeoplePage":
                     var peoplePage = new PeoplePage();
                     
-                    NavigationPage.SetBackButtonTitle(peoplePage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(peoplePage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(peoplePage);
                     break;
 
                 case "PeopleGroupPage":
                     var peopleGroupPage = new PeopleGroupPage();
                     
-                    NavigationPage.SetBackButtonTitle(peopleGroupPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(peopleGroupPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(peopleGroupPage);
                     break;
 
                 case "PeopleGroupsPage":
                     var peopleGroupsPage = new PeopleGroupsPage();
                     
-                    NavigationPage.SetBackButtonTitle(peopleGroupsPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(peopleGroupsPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(peopleGroupsPage);
                     break;
                 case "PeopleFilteredGroupPage":
                     var peopleFilteredGroupPage = new PeopleFilteredGroupPage();
                     
-                    NavigationPage.SetBackButtonTitle(peopleFilteredGroupPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(peopleFilteredGroupPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(peopleFilteredGroupPage);
                     break;
 
                 case "PeopleCategoriesPage":
                     var peopleCategoriesPage = new PeopleCategoriesPage();
                     
-                    NavigationPage.SetBackButtonTitle(peopleCategoriesPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(peopleCategoriesPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(peopleCategoriesPage);
                     break;
 
                 case "PeopleByActivityPage":
                     var peopleByActivityPage = new PeopleByActivityPage();
                     
-                    NavigationPage.SetBackButtonTitle(peopleByActivityPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(peopleByActivityPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(peopleByActivityPage);
                     break;
                 case "SponsorsByActivityPage":
                     var sponsorsByActivityPage = new SponsorsByActivityPage();
                     
-              NavigationPage.SetBackButtonTitle(sponsorsByActivityPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(sponsorsByActivityPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(sponsorsByActivityPage);
                     break;
 
@@ -216,124 +216,124 @@ namespace Rallatia.Cross.Services
                 case "PersonDetailPage":
                     var personDetailPage = new PersonDetailPage();
                     
-                    NavigationPage.SetBackButtonTitle(personDetailPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(personDetailPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(personDetailPage);
                     break;
 
                 case "ActivityDetailPage":
                     var activityDetailPage = new ActivityDetailPage();
                     
-                    NavigationPage.SetBackButtonTitle(activityDetailPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(activityDetailPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(activityDetailPage);
                     break;
 
                 case "SearchActivityPage":
                     var searchActivityPage = new SearchActivityPage();
                     
-                    NavigationPage.SetBackButtonTitle(searchActivityPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(searchActivityPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(searchActivityPage);
                     break;
 
                 case "SearchResponsesPage":
                     var searchResponsesPage = new SearchResponsesPage();
                     
-              NavigationPage.SetBackButtonTitle(searchResponsesPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(searchResponsesPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(searchResponsesPage);
                     break;
 
                 case "IssuesPage":
                     var issuesPage = new IssuesPage();
                     
-                    NavigationPage.SetBackButtonTitle(issuesPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(issuesPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(issuesPage);
                     break;
 
                 case "IssuesGroupPage":
                     var issuesGroupPage = new IssuesGroupPage();
                     
-                    NavigationPage.SetBackButtonTitle(issuesGroupPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(issuesGroupPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(issuesGroupPage);
                     break;
 
                 case "IssueChildrenPage":
                     var issueChildrenPage = new IssueChildrenPage();
                     
-                    NavigationPage.SetBackButtonTitle(issueChildrenPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(issueChildrenPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(issueChildrenPage);
                     break;
 
                 case "IssueDetailPage":
                     var issueDetailPage = new IssueDetailPage();
                     
-              NavigationPage.SetBackButtonTitle(issueDetailPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(issueDetailPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(issueDetailPage);
                     break;
 
                 case "SponsorsPage":
                     var sponsorsPage = new SponsorsPage();
                     
-                    NavigationPage.SetBackButtonTitle(sponsorsPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(sponsorsPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(sponsorsPage);
                     break;
 
                 case "NotificationsPage":
                     var notificationsPage = new NotificationsPage();
                     
-              NavigationPage.SetBackButtonTitle(notificationsPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(notificationsPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(notificationsPage);
                     break;
 
                 case "ItemsGroupPage":
                     var itemsGroupPage = new ItemsGroupPage();
                     
-              NavigationPage.SetBackButtonTitle(itemsGroupPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(itemsGroupPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(itemsGroupPage);
                     break;
                 case "ItemsPage":
                     var itemsPage = new ItemsPage();
                     
-                    NavigationPage.SetBackButtonTitle(itemsPage, viewModel.Resources["Back"]);
+                    NavigationPage.SetBackButtonTitle(itemsPage, locator.Resources["Back"]);
                     await App.Navigator.PushAsync(itemsPage);
                     break;
                 case "FeedRssPage":
                     var feedRssPage = new FeedRssPage();
                     
-              NavigationPage.SetBackButtonTitle(feedRssPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(feedRssPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(feedRssPage);
                     break;
 
                 case "ResponseDetailPage":
                     var responseDetailPage = new ResponseDetailPage();
                     
-              NavigationPage.SetBackButtonTitle(responseDetailPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(responseDetailPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(responseDetailPage);
                     break;
 
                 case "CommentsPage":
                     var commentsPage = new CommentsPage();
                     
-              NavigationPage.SetBackButtonTitle(commentsPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(commentsPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(commentsPage);
                     break;
 
                 case "LocationDetailPage":
                     var locationDetailPage = new LocationDetailPage();
                     
-              NavigationPage.SetBackButtonTitle(locationDetailPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(locationDetailPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(locationDetailPage);
                     break;
 
                 case "LocationsMapPage":
                     var locationsMapPage = new LocationsMapPage();
                     
-              NavigationPage.SetBackButtonTitle(locationsMapPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(locationsMapPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(locationsMapPage);
                     break;
 
                 case "LocationsPage":
                     var locationsPage = new LocationsPage();
                     
-              NavigationPage.SetBackButtonTitle(locationsPage, viewModel.Resources["Back"]);
+              NavigationPage.SetBackButtonTitle(locationsPage, locator.Resources["Back"]);
               await App.Navigator.PushAsync(locationsPage);
                     break;
 
@@ -341,10 +341,10 @@ namespace Rallatia.Cross.Services
                 // This name has no "Page" suffix, unlike the class it opens; it also has no case
                 // in SetHeaderColor, so it takes the application header colours.
                 case "SearchItems":
-                    var searchItems = new SearchItemsPage();
+                    var searchItemsPage = new SearchItemsPage();
                     
-                    NavigationPage.SetBackButtonTitle(searchItems, viewModel.Resources["Back"]);
-                    await App.Navigator.PushAsync(searchItems);
+                    NavigationPage.SetBackButtonTitle(searchItemsPage, locator.Resources["Back"]);
+                    await App.Navigator.PushAsync(searchItemsPage);
                     break;
 
 

@@ -14,16 +14,14 @@ namespace Rallatia.Cross.Services
             {
                 // Without the loader, busy state goes through the Main view model found under the
                 // "Locator" application resource.
-                var res = Xamarin.Forms.Application.Current.Resources;
-                var locator = (Infrastructure.Shared.ViewModelLocator)res["Locator"];
+                var locator = (Infrastructure.Shared.ViewModelLocator)Xamarin.Forms.Application.Current.Resources["Locator"];
                 locator.Main.IsBusy = true;
             }
         }
 
         public void Hide()
         {
-            var res = Xamarin.Forms.Application.Current.Resources;
-            var locator = (Infrastructure.Shared.ViewModelLocator)res["Locator"];
+            var locator = (Infrastructure.Shared.ViewModelLocator)Xamarin.Forms.Application.Current.Resources["Locator"];
             // Hide resets both indicators whichever Show used, so one Hide covers either mode;
             // this assumes a "Locator" resource exists.
             locator.Main.IsBusy = false; App.Context.HideProgressDialog();
